@@ -35,7 +35,7 @@ namespace ScheduleMapping
                         DateTime.TryParseExact(dateTimeInfo.EndDate, "ddd-dd-MMM-yyyy HH:mm:ss", Routines.SchCultureInfo, System.Globalization.DateTimeStyles.None, out endDate);
                         switch (dateTimeInfo.Type)
                         {
-                            case TaskStructure.ScheduleInfo.DateTimeSchType.Once:
+                            case TaskStructure.ScheduleInfo.DateTimeSchType.RunOnce:
                                 onceTrigger = new RunOnceTrigger(startDate);
                                 onceTrigger.BeginDate = startDate.Date;
                                 onceTrigger.StartHour = (short)startDate.Hour;
@@ -54,7 +54,7 @@ namespace ScheduleMapping
                                 trigger = new MonthlyTrigger((short)startDate.Hour, (short)startDate.Minute, new int[] { dateTimeInfo.MonthlyDayOfMonth }, ParseMonthsOfYear(dateTimeInfo.MonthsOfYear));
                                 trigger.BeginDate = startDate.Date;
                                 break;
-                            case TaskStructure.ScheduleInfo.DateTimeSchType.MonthlyDow:
+                            case TaskStructure.ScheduleInfo.DateTimeSchType.MonthlyDOW:
                                 trigger = new MonthlyDOWTrigger((short)startDate.Hour, (short)startDate.Minute, (DaysOfTheWeek)dateTimeInfo.MonthlyDayOfWeek, (WhichWeek)dateTimeInfo.MonthlyWeekOfMonth, ParseMonthsOfYear(dateTimeInfo.MonthsOfYear));
                                 break;
                             default:
@@ -62,7 +62,7 @@ namespace ScheduleMapping
                         }
                         if (trigger != null)
                         {
-                            // Overrides the BeginDate set in the Once and Monthly cases with the
+                            // Overrides the BeginDate set in the RunOnce and Monthly cases with the
                             // same value, so every date trigger begins on the start date's day.
                             trigger.BeginDate = startDate.Date;
                             if (dateTimeInfo.HasEndDate) trigger.EndDate = endDate;

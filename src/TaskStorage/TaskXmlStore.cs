@@ -36,14 +36,14 @@ namespace TaskStorage
                 XmlDeclaration xmldecl = null;
                 // When the file is missing a new root is built, named after the service type plus
                 // 's'; for a value named Trigger the root becomes "Triggers".
-                if (!File.Exists(GlobalMembers.TriggersFile))
+                if (!File.Exists(GlobalMembers.TriggerFilePath))
                 {
                     xmldecl = doc.CreateXmlDeclaration("1.0", "UTF-8", string.Empty);
                     parentXML = doc.CreateElement(serviceType.ToString() + 's');
                 }
                 else
                 {
-                    doc.Load(GlobalMembers.GetEventFile());
+                    doc.Load(GlobalMembers.TriggerFilePath);
                     parentXML = doc.DocumentElement;
                 }
 
@@ -55,7 +55,7 @@ namespace TaskStorage
                 idAttribute.Value = val;
                 taskNode.Attributes.Append(idAttribute);
 
-                XmlAttribute taskAttr = doc.CreateAttribute("Task");
+                XmlAttribute taskAttr = doc.CreateAttribute("Type");
                 taskAttr.Value = action;
                 taskNode.Attributes.Append(taskAttr);
 
@@ -75,11 +75,11 @@ namespace TaskStorage
                 doc.AppendChild(parentXML);
                 // The declaration is only inserted when the file did not exist yet, and this check
                 // must run before Save creates the file.
-                if (!File.Exists(GlobalMembers.TriggersFile))
+                if (!File.Exists(GlobalMembers.TriggerFilePath))
                 {
                     doc.InsertBefore(xmldecl, doc.DocumentElement);
                 }
-                doc.Save(GlobalMembers.TriggersFile);
+                doc.Save(GlobalMembers.TriggerFilePath);
                 return val;
             }
             catch (Exception ex)
@@ -97,7 +97,7 @@ namespace TaskStorage
 
         /// <summary>
         /// Returns "1" when watching is off, "0" when doc or its root is null or on error;
-        /// otherwise the predicate's match plus one, or "1" when nothing matches.
+        /// otherwise the largest Id plus one, or "1" when there is none.
         /// </summary>
         internal static string GetNextId(XmlDocument doc)
         {
@@ -108,7 +108,7 @@ namespace TaskStorage
                 if ((doc != null) && (doc.DocumentElement != null))
                 {
                     int maxId = 1;
-                    XmlNode maxNode = doc.SelectSingleNode("//Trigger[not(//Trigger > @Id)]");
+                    XmlNode maxNode = doc.SelectSingleNode("//Trigger/@Id[not(. < //Trigger/@Id)]");
                     if (maxNode != null)
                         maxId = Convert.ToInt32(maxNode.Value) + 1;
                     return maxId.ToString();
@@ -137,9 +137,9 @@ namespace TaskStorage
                 doc.XmlResolver = null;
                 // Returns the message with the path appended directly after "File Not Exists",
                 // with no separator between them.
-                if (!File.Exists(GlobalMembers.TriggersFile))
-                    return "File Not Exists" + GlobalMembers.TriggersFile;
-                doc.Load(GlobalMembers.GetEventFile());
+                if (!File.Exists(GlobalMembers.TriggerFilePath))
+                    return "File Not Exists" + GlobalMembers.TriggerFilePath;
+                doc.Load(GlobalMembers.TriggerFilePath);
                 XmlElement parentXML = doc.DocumentElement;
 
                 // taskId is placed inside single quotes in the XPath, so an Id containing a quote
@@ -170,7 +170,7 @@ namespace TaskStorage
                 }
 
                 doc.DocumentElement.AppendChild(newTaskNode);
-                doc.Save(GlobalMembers.TriggersFile);
+                doc.Save(GlobalMembers.TriggerFilePath);
                 return string.Empty;
             }
             catch (Exception ex)
@@ -193,7 +193,7 @@ namespace TaskStorage
                     return "0";
                 XmlDocument doc = new XmlDocument();
                 doc.XmlResolver = null;
-                doc.Load(GlobalMembers.GetEventFile());
+                doc.Load(GlobalMembers.TriggerFilePath);
                 XmlElement parentXML = doc.DocumentElement;
 
                 // Saves only when a matching entry was found; a missing Id still returns an empty
@@ -202,7 +202,7 @@ namespace TaskStorage
                 if (returnNode != null)
                 {
                     doc.DocumentElement.RemoveChild(returnNode);
-                    doc.Save(GlobalMembers.TriggersFile);
+                    doc.Save(GlobalMembers.TriggerFilePath);
                 }
                 return string.Empty;
             }
@@ -219,7 +219,7 @@ namespace TaskStorage
         }
 
         /// <summary>
-        /// Enabled is only written on entries that already have an Enabled child; names with no
+        /// Enabled is only written on entries that already have an Enabled child; Ids with no
         /// match are skipped without error.
         /// </summary>
         internal static string SetNodeValues(string[] tasksPaths, bool enabled)
@@ -228,15 +228,15 @@ namespace TaskStorage
             {
                 XmlDocument doc = new XmlDocument();
                 doc.XmlResolver = null;
-                doc.Load(GlobalMembers.GetEventFile());
+                doc.Load(GlobalMembers.TriggerFilePath);
                 for (int c = 0; c < tasksPaths.Length; c++)
                 {
-                    XmlNode returnNode = doc.DocumentElement.SelectSingleNode("//Trigger[Name='" + tasksPaths[c] + "']");
+                    XmlNode returnNode = doc.DocumentElement.SelectSingleNode("//Trigger[@Id='" + tasksPaths[c] + "']");
                     // Stores the text "True" or "False" from bool.ToString().
                     if (returnNode != null && returnNode["Enabled"] != null)
                         returnNode["Enabled"].InnerText = (enabled).ToString();
                 }
-                doc.Save(GlobalMembers.TriggersFile);
+                doc.Save(GlobalMembers.TriggerFilePath);
                 return string.Empty;
             }
             catch (Exception ex)
@@ -261,12 +261,12 @@ namespace TaskStorage
             {
                 if (!GlobalMembers.IsWatchingEnabled)
                     return null;
-                if (!File.Exists(GlobalMembers.TriggersFile))
+                if (!File.Exists(GlobalMembers.TriggerFilePath))
                     return null;
 
                 XmlDocument doc = new XmlDocument();
                 doc.XmlResolver = null;
-                doc.Load(GlobalMembers.GetEventFile());
+                doc.Load(GlobalMembers.TriggerFilePath);
                 XmlNodeList rootNodes = doc.DocumentElement.SelectNodes(elements);
                 return rootNodes;
             }

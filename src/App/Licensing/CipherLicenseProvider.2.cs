@@ -8,6 +8,7 @@ using System.Text;
 using System.Threading;
 using System.Windows.Forms;
 using System.Management;
+using EventWatcher = Automation.EventWatcherLibrary.GlobalMembers;
 
 namespace App.Licensing
 {
@@ -561,7 +562,7 @@ namespace App.Licensing
 				// count the same for any flag set and makes later segments depend on earlier ones.
 				if (useMachineIdentity)
 				{
-					hash = md5.ComputeHash(Encoding.Unicode.GetBytes(ReadMachineIdentity()));
+					hash = md5.ComputeHash(Encoding.Unicode.GetBytes(ReadBoardIdentity()));
 					key = hash[3].ToString(StringTable.StringLookup.GetString(16394));
 					key = key + hash[11].ToString(StringTable.StringLookup.GetString(16402)) + StringTable.StringLookup.GetString(16410);
 				}

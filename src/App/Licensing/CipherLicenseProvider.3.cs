@@ -25,7 +25,7 @@ namespace App.Licensing
                 {
                     // Encoding.Unicode hashes the UTF-16 bytes of the identifier. MD5 always
                     // yields 16 bytes, so indices 0 to 15 are valid.
-                    byte[] buff1 = md5.ComputeHash(Encoding.Unicode.GetBytes(ReadSystemIdentity()));
+                    byte[] buff1 = md5.ComputeHash(Encoding.Unicode.GetBytes(ReadBoardIdentity()));
                     info = buff1[3].ToString(StringTable.StringLookup.GetString(16638));
                     info += buff1[11].ToString(StringTable.StringLookup.GetString(16646)) + StringTable.StringLookup.GetString(16654);
                 }

@@ -40,6 +40,24 @@ namespace Automation.EventWatcherLibrary
         static internal bool IsInitialized = true;
 
         /// <summary>
+        /// The trigger store works only while this is true; a host may turn it off.
+        /// </summary>
+        public static bool IsWatchingEnabled = true;
+
+        /// <summary>
+        /// Set by every trigger store operation; the watching service reads it to reload the file.
+        /// </summary>
+        public static bool IsTriggersFileChanged = false;
+
+        /// <summary>
+        /// The licence answer for Schedule, asked of the licence provider on every read.
+        /// </summary>
+        static internal bool IsSchedulerLicensed
+        {
+            get { return System.ComponentModel.LicenseManager.IsValid(typeof(Schedules.Schedule)); }
+        }
+
+        /// <summary>
         /// Three parts joined by single spaces: product name, "Scheduled", then the task word.
         /// InitializeLibrary copies it into the scheduler library.
         /// </summary>
@@ -113,6 +131,11 @@ namespace Automation.EventWatcherLibrary
         internal static void ReleaseFileLock()
         {
             TriggerFileOperationFlag = false;
+        }
+
+        internal static void SetTriggersFileChanged()
+        {
+            IsTriggersFileChanged = true;
         }
 
         internal static void CloseTriggerFile()

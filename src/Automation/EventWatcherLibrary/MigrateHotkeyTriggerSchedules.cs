@@ -33,6 +33,19 @@ namespace Automation.EventWatcherLibrary
             LicenseManager.Validate(typeof(MigrateHotkeyTriggerSchedules));
         }
 
+        /// <summary>
+        /// Takes the legacy automation folder and the scheduler folder the tasks were migrated to.
+        /// </summary>
+        public MigrateHotkeyTriggerSchedules(string automationDirPath, string schedulerDirPath)
+        {
+            _automationDirPath = automationDirPath;
+            _schedulerDirPath = schedulerDirPath;
+            NameValueSeperator = GlobalMembers.ReservedCodeOne;
+            parameterSeperator = GlobalMembers.ReservedCodeTwo;
+            // {0} is the hotkey, {1} the legacy task path and {2} the task that already has it.
+            confirmationMsg = "The hotkey '{0}' of '{1}' is already assigned to '{2}'. Do you want to assign it to the migrated task instead?";
+        }
+
         #region Win API Functions
 
         [DllImport("kernel32.dll", CharSet = CharSet.Unicode, EntryPoint = "GetPrivateProfileString")]
@@ -652,7 +665,7 @@ namespace Automation.EventWatcherLibrary
                                 hotKey.TaskPath = relativePath;
                                 hotKey.Key = triggerId;
                                 hotKey.Enabled = enabled;
-                                hotKey.ExePath = GlobalMembers.HotKeyExePath;
+                                hotKey.ExePath = GlobalMembers.MainAppPath;
 
                                 _triggerCollection.Add(hotKey);
                             }
@@ -788,7 +801,7 @@ namespace Automation.EventWatcherLibrary
                         // holds the task parameter, with the hotkey exe prefix removed first.
                         if (strDataarr.Length < 10) continue;
 
-                        strDataarr[5] = strDataarr[5].Replace(GlobalMembers.HotKeyExePath + " ", string.Empty);
+                        strDataarr[5] = strDataarr[5].Replace(GlobalMembers.MainAppPath + " ", string.Empty);
 
                         exePath = objSchedule.GetTaskPathFromParameter(strDataarr[5]);
 

@@ -10,7 +10,8 @@ namespace Automation.EventWatcherLibrary.Defaults
         /// This initializer runs before the static constructor body, so the lookup happens ahead of
         /// the license check.
         /// </summary>
-        public static string DefaultName = TextResources.StringLookup.GetString(12524);
+        public static string DefaultName = App.Licensing.StringTable.StringLookup.GetString(12524);
+        public static string ScheduleNotCreated = "Schedule could not be created.";
 
         static StatusMessages()
         {

@@ -177,8 +177,8 @@ namespace Automation.EventWatcherLibrary.Schedules
                                     {
                                         switch (sched.SystemScheduleInfo.Type)
                                         {
-                                            case TaskStructure.ScheduleInfo.SystemSchType.Logon:
-                                            case TaskStructure.ScheduleInfo.SystemSchType.Startup:
+                                            case TaskStructure.ScheduleInfo.SystemSchType.OnLogon:
+                                            case TaskStructure.ScheduleInfo.SystemSchType.OnSystemStart:
                                                 WriteMigrationLog(MigrationLogFileName + "\t\tTask Skipped because it is a system event");
                                                 WriteMigrationLog(MigrationLogFileName + "\t\tSchedule Migration has Failed");
                                                 WriteMigrationLog("");
@@ -370,7 +370,7 @@ namespace Automation.EventWatcherLibrary.Schedules
                                     );
                                 break;
 
-                            case TaskStructure.ScheduleInfo.DateTimeSchType.MonthlyDayOfWeek:
+                            case TaskStructure.ScheduleInfo.DateTimeSchType.MonthlyDOW:
                                 resultMessage = schedule.AddMonthlyDOWSchedule(name, argument, hour, minute,
                                                                                    (DaysOfTheWeek)
                                                                                     (short)
@@ -389,7 +389,7 @@ namespace Automation.EventWatcherLibrary.Schedules
                                                                                    repeatDuration);
                                 break;
 
-                            case TaskStructure.ScheduleInfo.DateTimeSchType.OneTime:
+                            case TaskStructure.ScheduleInfo.DateTimeSchType.RunOnce:
                                 resultMessage = schedule.AddRunOnceSchedule(name, argument, startDate, endDate, isAutoEndDate,
                                                                                 repeatInterval,
                                                                                 repeatDuration, hour, minute);
@@ -400,16 +400,16 @@ namespace Automation.EventWatcherLibrary.Schedules
                     case TaskStructure.ScheduleInfo.SchType.System:
                         switch (sched.SystemScheduleInfo.Type)
                         {
-                            case TaskStructure.ScheduleInfo.SystemSchType.Startup:
+                            case TaskStructure.ScheduleInfo.SystemSchType.OnSystemStart:
                                 // The trailing zeros are passed as-is for logon and startup
                                 // triggers, and endDate keeps its MaxValue default because no date
                                 // is parsed here.
                                 resultMessage = schedule.AddSystemStartSchedule(name, argument, endDate, isAutoEndDate, 0, 0);
                                 break;
-                            case TaskStructure.ScheduleInfo.SystemSchType.Logon:
+                            case TaskStructure.ScheduleInfo.SystemSchType.OnLogon:
                                 resultMessage = schedule.AddSystemLogOnSchedule(name, argument, endDate, isAutoEndDate, 0, 0);
                                 break;
-                            case TaskStructure.ScheduleInfo.SystemSchType.Idle:
+                            case TaskStructure.ScheduleInfo.SystemSchType.OnIdle:
                                 resultMessage = schedule.AddSystemIdleSchedule(name, argument, endDate, isAutoEndDate,
                                                                                sched.SystemScheduleInfo.IdleMinutes, 0, 0);
                                 break;

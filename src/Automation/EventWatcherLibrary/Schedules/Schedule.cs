@@ -5,6 +5,7 @@ using System.Management;
 using System.Reflection;
 using System.Threading.Tasks;
 using System.Timers;
+using Automation.EventWatcherLibrary.Defaults;
 using ScheduleMapping;
 using TaskSchedulerInterop;
 
@@ -56,13 +57,13 @@ namespace Automation.EventWatcherLibrary.Schedules
                 // seconds. Example: a begin of 14:20 with start 9:05 adds -5 hours and -15
                 // minutes, giving 9:05 on the same day.
                 dailyBeginDate = dailyBeginDate.AddHours(dailyStartHour - dailyBeginDate.Hour).AddMinutes(dailyStartMinute - dailyBeginDate.Minute);
-                // The invariant culture makes the stored text the same on every machine culture.
-                // Readers of StartDateTime must parse exactly this pattern.
-                DailyMetaInfo.StartDateTime = dailyBeginDate.ToString("M/d/yyyy h:mm:ss tt", System.Globalization.CultureInfo.InvariantCulture);
+                // The scheduler's own pattern and culture make the stored text the same on every
+                // machine culture. Readers of StartDateTime and EndDate parse exactly this pattern.
+                DailyMetaInfo.StartDateTime = dailyBeginDate.ToString(Automation.SchedulerLibrary.Routines.SchDateTimeFormat, Automation.SchedulerLibrary.Routines.SchCultureInfo);
                 DailyMetaInfo.HasEndDate = dailyHasEndDate;
                 // EndDate is written even when HasEndDate is false. Only HasEndDate says whether
                 // it applies.
-                DailyMetaInfo.EndDate = dailyEndDate.ToString("MM/dd/yyyy", System.Globalization.CultureInfo.InvariantCulture);
+                DailyMetaInfo.EndDate = dailyEndDate.ToString(Automation.SchedulerLibrary.Routines.SchDateTimeFormat, Automation.SchedulerLibrary.Routines.SchCultureInfo);
                 DailyMetaInfo.DaysInterval = dailyDaysInterval;
                 // Fields that a daily schedule does not use are zeroed or emptied, so one
                 // DateTimeScheduleInfo shape can serve every type.
@@ -86,9 +87,9 @@ namespace Automation.EventWatcherLibrary.Schedules
                 FileInfo.Name = dailyTaskName;
                 FileInfo.Description = this.Description;
                 FileInfo.UserId = Automation.SchedulerLibrary.ReadWriteUserInfo.GetUserID();
-                // The schedule name is generated after Name, Description and UserId are assigned,
-                // so this call must stay after them.
-                FileInfo.GenerateScheduleName();
+                // The author is the product title; BuildScheduleInfo keeps this one over the one it
+                // sets itself.
+                FileInfo.SetProductAuthor();
                 // The executable comes from the task file's extension. Argument holds the raw file
                 // path, unlike the Windows branch, which passes the quoted parameter form.
                 FileInfo.TargetPath = GetExecutorPath(dailyTaskFilePath);
@@ -142,7 +143,7 @@ namespace Automation.EventWatcherLibrary.Schedules
                                 dailyIntervalMinutes = dailyDurationMinutes - 1;
                             dailytrigger.DurationMinutes = dailyDurationMinutes;
                             dailytrigger.IntervalMinutes = dailyIntervalMinutes;
-                            newschedule.Triggers.AddTrigger(dailytrigger);
+                            newschedule.Triggers.Add(dailytrigger);
                             // Nothing reaches the task store until Save. An exception before this
                             // line leaves only what GetTask itself created.
                             newschedule.Save();//commit 
@@ -187,9 +188,9 @@ namespace Automation.EventWatcherLibrary.Schedules
                 WeekMetaInfo.Type = TaskStructure.ScheduleInfo.DateTimeSchType.Weekly;
                 // This aligns the begin date to the start hour and minute, as in the daily case.
                 weeklyBeginDate = weeklyBeginDate.AddHours(weeklyStartHour - weeklyBeginDate.Hour).AddMinutes(weeklyStartMinute - weeklyBeginDate.Minute);
-                WeekMetaInfo.StartDateTime = weeklyBeginDate.ToString("M/d/yyyy h:mm:ss tt", System.Globalization.CultureInfo.InvariantCulture);
+                WeekMetaInfo.StartDateTime = weeklyBeginDate.ToString(Automation.SchedulerLibrary.Routines.SchDateTimeFormat, Automation.SchedulerLibrary.Routines.SchCultureInfo);
                 WeekMetaInfo.HasEndDate = weeklyHasEndDate;
-                WeekMetaInfo.EndDate = weeklyEndDate.ToString("MM/dd/yyyy", System.Globalization.CultureInfo.InvariantCulture);
+                WeekMetaInfo.EndDate = weeklyEndDate.ToString(Automation.SchedulerLibrary.Routines.SchDateTimeFormat, Automation.SchedulerLibrary.Routines.SchCultureInfo);
                 WeekMetaInfo.DaysInterval = 0;
                 WeekMetaInfo.WeeksInterval = weeklyWeeksInterval;
                 // WeekDays is stored as the enum's ToString text. With several flags set this is a
@@ -209,7 +210,7 @@ namespace Automation.EventWatcherLibrary.Schedules
                 FileInfo.Name = weeklyTaskName;
                 FileInfo.Description = this.Description;
                 FileInfo.UserId = Automation.SchedulerLibrary.ReadWriteUserInfo.GetUserID();
-                FileInfo.GenerateScheduleName();
+                FileInfo.SetProductAuthor();
                 FileInfo.Argument = weeklyTaskFilePath;
                 FileInfo.TargetPath = GetExecutorPath(weeklyTaskFilePath);
                 FileInfo.ScheduleType = TaskStructure.ScheduleInfo.SchType.DateTime;
@@ -249,7 +250,7 @@ namespace Automation.EventWatcherLibrary.Schedules
                                 weeklyIntervalMinutes = weeklyDurationMinutes - 1;
                             weekly.DurationMinutes = weeklyDurationMinutes;
                             weekly.IntervalMinutes = weeklyIntervalMinutes;
-                            newschedule.Triggers.AddTrigger(weekly);
+                            newschedule.Triggers.Add(weekly);
                             newschedule.Save();//commit 
                             return "";
                         }
@@ -287,9 +288,9 @@ namespace Automation.EventWatcherLibrary.Schedules
                 TaskStructure.DateTimeScheduleInfo MonthMetaInfo = new TaskStructure.DateTimeScheduleInfo();
                 MonthMetaInfo.Type = TaskStructure.ScheduleInfo.DateTimeSchType.Monthly;
                 monthlyBeginDate = monthlyBeginDate.AddHours(monthlyStartHour - monthlyBeginDate.Hour).AddMinutes(monthlyStartMinute - monthlyBeginDate.Minute);
-                MonthMetaInfo.StartDateTime = monthlyBeginDate.ToString("M/d/yyyy h:mm:ss tt", System.Globalization.CultureInfo.InvariantCulture);
+                MonthMetaInfo.StartDateTime = monthlyBeginDate.ToString(Automation.SchedulerLibrary.Routines.SchDateTimeFormat, Automation.SchedulerLibrary.Routines.SchCultureInfo);
                 MonthMetaInfo.HasEndDate = monthlyHasEndDate;
-                MonthMetaInfo.EndDate = monthlyEndDate.ToString("MM/dd/yyyy", System.Globalization.CultureInfo.InvariantCulture);
+                MonthMetaInfo.EndDate = monthlyEndDate.ToString(Automation.SchedulerLibrary.Routines.SchDateTimeFormat, Automation.SchedulerLibrary.Routines.SchCultureInfo);
                 MonthMetaInfo.DaysInterval = 0;
                 MonthMetaInfo.WeeksInterval = 0;
                 MonthMetaInfo.WeekDays = string.Empty;
@@ -308,7 +309,7 @@ namespace Automation.EventWatcherLibrary.Schedules
                 FileInfo.Name = monthlyTaskName;
                 FileInfo.Description = this.Description;
                 FileInfo.UserId = Automation.SchedulerLibrary.ReadWriteUserInfo.GetUserID();
-                FileInfo.GenerateScheduleName();
+                FileInfo.SetProductAuthor();
                 FileInfo.Argument = monthlyTaskFilePath;
                 FileInfo.TargetPath = GetExecutorPath(monthlyTaskFilePath);
                 FileInfo.ScheduleType = TaskStructure.ScheduleInfo.SchType.DateTime;
@@ -348,7 +349,7 @@ namespace Automation.EventWatcherLibrary.Schedules
                                 monthlyIntervalMinutes = monthlyDurationMinutes - 1;
                             monthly.DurationMinutes = monthlyDurationMinutes;
                             monthly.IntervalMinutes = monthlyIntervalMinutes;
-                            newschedule.Triggers.AddTrigger(monthly);
+                            newschedule.Triggers.Add(monthly);
                             newschedule.Save();//commit 
                             return "";
                         }
@@ -385,9 +386,9 @@ namespace Automation.EventWatcherLibrary.Schedules
                 TaskStructure.DateTimeScheduleInfo MonthDOWMetaInfo = new TaskStructure.DateTimeScheduleInfo();
                 MonthDOWMetaInfo.Type = TaskStructure.ScheduleInfo.DateTimeSchType.MonthlyDOW;
                 monthlyBeginDate = monthlyBeginDate.AddHours(monthlyStartHour - monthlyBeginDate.Hour).AddMinutes(monthlyStartMinute - monthlyBeginDate.Minute);
-                MonthDOWMetaInfo.StartDateTime = monthlyBeginDate.ToString("M/d/yyyy h:mm:ss tt", System.Globalization.CultureInfo.InvariantCulture);
+                MonthDOWMetaInfo.StartDateTime = monthlyBeginDate.ToString(Automation.SchedulerLibrary.Routines.SchDateTimeFormat, Automation.SchedulerLibrary.Routines.SchCultureInfo);
                 MonthDOWMetaInfo.HasEndDate = monthlyHasEndDate;
-                MonthDOWMetaInfo.EndDate = monthlyEndDate.ToString("MM/dd/yyyy", System.Globalization.CultureInfo.InvariantCulture);
+                MonthDOWMetaInfo.EndDate = monthlyEndDate.ToString(Automation.SchedulerLibrary.Routines.SchDateTimeFormat, Automation.SchedulerLibrary.Routines.SchCultureInfo);
                 MonthDOWMetaInfo.DaysInterval = 0;
                 MonthDOWMetaInfo.WeeksInterval = 0;
                 MonthDOWMetaInfo.WeekDays = string.Empty;
@@ -406,7 +407,7 @@ namespace Automation.EventWatcherLibrary.Schedules
                 FileInfo.Name = monthlyTaskName;
                 FileInfo.Description = this.Description;
                 FileInfo.UserId = Automation.SchedulerLibrary.ReadWriteUserInfo.GetUserID();
-                FileInfo.GenerateScheduleName();
+                FileInfo.SetProductAuthor();
                 FileInfo.Argument = monthlyTaskFilePath;
                 FileInfo.TargetPath = GetExecutorPath(monthlyTaskFilePath);
                 FileInfo.ScheduleType = TaskStructure.ScheduleInfo.SchType.DateTime;
@@ -445,7 +446,7 @@ namespace Automation.EventWatcherLibrary.Schedules
                                 monthlyIntervalMinutes = monthlyDurationMinutes - 1;
                             monthlydow.DurationMinutes = monthlyDurationMinutes;
                             monthlydow.IntervalMinutes = monthlyIntervalMinutes;
-                            newschedule.Triggers.AddTrigger(monthlydow);
+                            newschedule.Triggers.Add(monthlydow);
                             newschedule.Save();//commit 
                             return "";
                         }
@@ -485,9 +486,9 @@ namespace Automation.EventWatcherLibrary.Schedules
                 // passes the begin date unchanged and sets StartHour and StartMinute on the
                 // trigger instead.
                 runonceBeginDate = runonceBeginDate.AddHours(runonceStartHour - runonceBeginDate.Hour).AddMinutes(runonceStartMinutes - runonceBeginDate.Minute);
-                runonceMetaInfo.StartDateTime = runonceBeginDate.ToString("M/d/yyyy h:mm:ss tt", System.Globalization.CultureInfo.InvariantCulture);
+                runonceMetaInfo.StartDateTime = runonceBeginDate.ToString(Automation.SchedulerLibrary.Routines.SchDateTimeFormat, Automation.SchedulerLibrary.Routines.SchCultureInfo);
                 runonceMetaInfo.HasEndDate = runonceHasEndDate;
-                runonceMetaInfo.EndDate = runonceEndDate.ToString("MM/dd/yyyy", System.Globalization.CultureInfo.InvariantCulture);
+                runonceMetaInfo.EndDate = runonceEndDate.ToString(Automation.SchedulerLibrary.Routines.SchDateTimeFormat, Automation.SchedulerLibrary.Routines.SchCultureInfo);
                 runonceMetaInfo.DaysInterval = 0;
                 runonceMetaInfo.WeeksInterval = 0;
                 runonceMetaInfo.WeekDays = string.Empty;
@@ -505,7 +506,7 @@ namespace Automation.EventWatcherLibrary.Schedules
                 FileInfo.Name = runonceTaskName;
                 FileInfo.Description = this.Description;
                 FileInfo.UserId = Automation.SchedulerLibrary.ReadWriteUserInfo.GetUserID();
-                FileInfo.GenerateScheduleName();
+                FileInfo.SetProductAuthor();
                 FileInfo.Argument = runonceTaskFilePath;
                 FileInfo.TargetPath = GetExecutorPath(runonceTaskFilePath);
                 FileInfo.ScheduleType = TaskStructure.ScheduleInfo.SchType.DateTime;
@@ -545,7 +546,7 @@ namespace Automation.EventWatcherLibrary.Schedules
                                 runonceIntervalMinutes = runonceDurationMinutes - 1;
                             runonce.DurationMinutes = runonceDurationMinutes;
                             runonce.IntervalMinutes = runonceIntervalMinutes;
-                            newschedule.Triggers.AddTrigger(runonce);
+                            newschedule.Triggers.Add(runonce);
                             newschedule.Save();//commit 
                             return "";
                         }
@@ -589,7 +590,7 @@ namespace Automation.EventWatcherLibrary.Schedules
                 FileInfo.Name = idleTaskName;
                 FileInfo.Description = this.Description;
                 FileInfo.UserId = Automation.SchedulerLibrary.ReadWriteUserInfo.GetUserID();
-                FileInfo.GenerateScheduleName();
+                FileInfo.SetProductAuthor();
                 FileInfo.Argument = idleTaskFilePath;
                 FileInfo.TargetPath = GetExecutorPath(idleTaskFilePath);
                 // Idle, logon and startup schedules use SchType.System with a SystemScheduleInfo
@@ -631,7 +632,7 @@ namespace Automation.EventWatcherLibrary.Schedules
                                 idleIntervalMinutes = idleDurationMinutes - 1;
                             idleTrigger.DurationMinutes = idleDurationMinutes;
                             idleTrigger.IntervalMinutes = idleIntervalMinutes;
-                            newschedule.Triggers.AddTrigger(idleTrigger);
+                            newschedule.Triggers.Add(idleTrigger);
                             newschedule.Save();//commit
                             return "";
                         }
@@ -667,14 +668,14 @@ namespace Automation.EventWatcherLibrary.Schedules
             {
                 Automation.SchedulerLibrary.ReadWriteUserInfo.SetUserInfo(UserName, Password);
                 TaskStructure.SystemScheduleInfo LogOnMetaInfo = new TaskStructure.SystemScheduleInfo();
-                LogOnMetaInfo.Type = TaskStructure.ScheduleInfo.SystemSchType.OnLogOn;
+                LogOnMetaInfo.Type = TaskStructure.ScheduleInfo.SystemSchType.OnLogon;
                 // IdleMinutes is zero because a logon schedule has no idle wait.
                 LogOnMetaInfo.IdleMinutes = 0;
                 ScheduleConverter.TaskDefinition FileInfo = new ScheduleConverter.TaskDefinition();
                 FileInfo.Name = TaskName;
                 FileInfo.Description = this.Description;
                 FileInfo.UserId = Automation.SchedulerLibrary.ReadWriteUserInfo.GetUserID();
-                FileInfo.GenerateScheduleName();
+                FileInfo.SetProductAuthor();
                 FileInfo.Argument = TaskFilePath;
                 FileInfo.TargetPath = GetExecutorPath(TaskFilePath);
                 FileInfo.ScheduleType = TaskStructure.ScheduleInfo.SchType.System;
@@ -710,7 +711,7 @@ namespace Automation.EventWatcherLibrary.Schedules
                                 IntervalMinutes = DurationMinutes - 1;
                             LogOnTrigger.DurationMinutes = DurationMinutes;
                             LogOnTrigger.IntervalMinutes = IntervalMinutes;
-                            newschedule.Triggers.AddTrigger(LogOnTrigger);
+                            newschedule.Triggers.Add(LogOnTrigger);
                             newschedule.Save();//commit 
                             return "";
                         }
@@ -746,14 +747,14 @@ namespace Automation.EventWatcherLibrary.Schedules
             {
                 Automation.SchedulerLibrary.ReadWriteUserInfo.SetUserInfo(UserName, Password);
                 TaskStructure.SystemScheduleInfo StartupMetaInfo = new TaskStructure.SystemScheduleInfo();
-                StartupMetaInfo.Type = TaskStructure.ScheduleInfo.SystemSchType.OnStartup;
+                StartupMetaInfo.Type = TaskStructure.ScheduleInfo.SystemSchType.OnSystemStart;
                 // IdleMinutes is zero because a startup schedule has no idle wait.
                 StartupMetaInfo.IdleMinutes = 0;
                 ScheduleConverter.TaskDefinition FileInfo = new ScheduleConverter.TaskDefinition();
                 FileInfo.Name = TaskName;
                 FileInfo.Description = this.Description;
                 FileInfo.UserId = Automation.SchedulerLibrary.ReadWriteUserInfo.GetUserID();
-                FileInfo.GenerateScheduleName();
+                FileInfo.SetProductAuthor();
                 FileInfo.Argument = TaskFilePath;
                 FileInfo.TargetPath = GetExecutorPath(TaskFilePath);
                 FileInfo.ScheduleType = TaskStructure.ScheduleInfo.SchType.System;
@@ -789,7 +790,7 @@ namespace Automation.EventWatcherLibrary.Schedules
                             // the duration here, so it reaches the trigger as given.
                             StartupTrigger.DurationMinutes = DurationMinutes;
                             StartupTrigger.IntervalMinutes = IntervalMinutes;
-                            newschedule.Triggers.AddTrigger(StartupTrigger);
+                            newschedule.Triggers.Add(StartupTrigger);
                             newschedule.Save();//commit 
                             return "";
                         }
@@ -990,10 +991,11 @@ namespace Automation.EventWatcherLibrary.Schedules
             }
         }
         /// <summary>
-        /// Returns the schedule as lines joined by newlines, in this order: display name, creator,
-        /// then (if there is a trigger) begin date, start hour, start minute and trigger text, then
-        /// the program, the argument, and (if there is a trigger) has-end-date, end date, duration
-        /// and interval. Callers split on line position, so the order must not change.
+        /// Returns the schedule as fields joined by '|', in this order: 0 display name, 1 status,
+        /// then (if there is a trigger) 2 begin date in the culture's date and time followed by the
+        /// start time H:mm, 3 trigger text, then 4 program, 5 argument, and (if there is a trigger)
+        /// 6 has-end-date (True or False), 7 end date, 8 duration and 9 interval. Both migrations
+        /// split on '|' and read these positions, so the order must not change.
         /// </summary>
         public string GetScheduleData(string lTaskName)
         {
@@ -1007,8 +1009,8 @@ namespace Automation.EventWatcherLibrary.Schedules
                 // An unknown name returns "" instead of throwing.
                 if (TS.GetTasks().FindByName(lTaskName) == null) return ScheduleList;
 
-                ScheduleList = TS.GetTasks().FindByName(lTaskName).GetDisplayName() + System.Environment.NewLine +
-                 TS.GetTasks().FindByName(lTaskName).GetCreator();
+                ScheduleList = TS.GetTasks().FindByName(lTaskName).GetDisplayName() + "|" +
+                 TS.GetTasks().FindByName(lTaskName).GetStatus();
                 if (TS.GetTasks().FindByName(lTaskName).Triggers != null)
                 {
                     if (TS.GetTasks().FindByName(lTaskName).Triggers.Count > 0)
@@ -1016,18 +1018,18 @@ namespace Automation.EventWatcherLibrary.Schedules
                         // Only the first trigger is reported. This matches the Add methods, which
                         // add one trigger to each task.
                         Trigger TR = (Trigger)TS.GetTasks().FindByName(lTaskName).Triggers[0];
-                        ScheduleList = ScheduleList + System.Environment.NewLine + TR.BeginDate + System.Environment.NewLine + TR.taskTrigger.StartHour + System.Environment.NewLine + TR.taskTrigger.StartMinute + System.Environment.NewLine + TR.ToString();
+                        ScheduleList = ScheduleList + "|" + TR.BeginDate + " " + TR.taskTrigger.StartHour + ":" + TR.taskTrigger.StartMinute.ToString("00") + "|" + TR.ToString();
                     }
                 }
-                ScheduleList = ScheduleList + System.Environment.NewLine + TS.GetTasks().FindByName(lTaskName).GetApplicationToRun();
-                ScheduleList = ScheduleList + System.Environment.NewLine + TS.GetTasks().FindByName(lTaskName).GetApplicationArgument();
+                ScheduleList = ScheduleList + "|" + TS.GetTasks().FindByName(lTaskName).GetApplicationToRun();
+                ScheduleList = ScheduleList + "|" + TS.GetTasks().FindByName(lTaskName).GetApplicationArgument();
                 if (TS.GetTasks().FindByName(lTaskName).Triggers != null)
                 {
                     if (TS.GetTasks().FindByName(lTaskName).Triggers.Count > 0)
                     {
                         Trigger TR = (Trigger)TS.GetTasks().FindByName(lTaskName).Triggers[0];
-                        ScheduleList = ScheduleList + System.Environment.NewLine + TR.HasEndDate.ToString() + System.Environment.NewLine + TR.EndDate.ToShortDateString() + System.Environment.NewLine + TR.DurationMinutes
-                            + System.Environment.NewLine + TR.IntervalMinutes;
+                        ScheduleList = ScheduleList + "|" + TR.HasEndDate.ToString() + "|" + TR.EndDate.ToShortDateString() + "|" + TR.DurationMinutes
+                            + "|" + TR.IntervalMinutes;
                     }
                 }
                 return ScheduleList;
@@ -1097,7 +1099,7 @@ namespace Automation.EventWatcherLibrary.Schedules
             }
         }
         /// <summary>
-        /// Returns begin date, days interval, start hour and start minute on separate lines. If the
+        /// Returns begin date, days interval, start hour and start minute joined by '|'. If the
         /// first trigger is not a DailyTrigger the cast throws, and the method returns "".
         /// </summary>
         public string GetDailyScheduleData(string lTaskName)
@@ -1114,7 +1116,7 @@ namespace Automation.EventWatcherLibrary.Schedules
                 if (TS.GetTasks().FindByName(lTaskName).Triggers.Count > 0)
                 {
                     DailyTrigger TR = (DailyTrigger)TS.GetTasks().FindByName(lTaskName).Triggers[0];
-                    ScheduleList = TR.BeginDate + System.Environment.NewLine + TR.DaysInterval + System.Environment.NewLine + TR.StartHour + System.Environment.NewLine + TR.StartMinute;
+                    ScheduleList = TR.BeginDate + "|" + TR.DaysInterval + "|" + TR.StartHour + "|" + TR.StartMinute;
                 }
                 return ScheduleList;
             }
@@ -1126,8 +1128,7 @@ namespace Automation.EventWatcherLibrary.Schedules
             }
         }
         /// <summary>
-        /// Returns begin date, weekdays, weeks interval, start hour and start minute on separate
-        /// lines.
+        /// Returns begin date, weekdays, weeks interval, start hour and start minute joined by '|'.
         /// </summary>
         public string GetWeeklyScheduleData(string lTaskName)
         {
@@ -1140,7 +1141,7 @@ namespace Automation.EventWatcherLibrary.Schedules
                 if (TS.GetTasks().FindByName(lTaskName).Triggers.Count > 0)
                 {
                     WeeklyTrigger TR = (WeeklyTrigger)TS.GetTasks().FindByName(lTaskName).Triggers[0];
-                    ScheduleList = TR.BeginDate + System.Environment.NewLine + TR.WeekDays + System.Environment.NewLine + TR.WeeksInterval + System.Environment.NewLine + TR.StartHour + System.Environment.NewLine + TR.StartMinute;
+                    ScheduleList = TR.BeginDate + "|" + TR.WeekDays + "|" + TR.WeeksInterval + "|" + TR.StartHour + "|" + TR.StartMinute;
                 }
                 return ScheduleList;
             }
@@ -1152,8 +1153,8 @@ namespace Automation.EventWatcherLibrary.Schedules
             }
         }
         /// <summary>
-        /// Returns the monthly values. The number of lines depends on the days value, so readers
-        /// must not assume a fixed position after the first line.
+        /// Returns the monthly values joined by '|'. The number of fields depends on the days value,
+        /// so readers must not assume a fixed position after the first field.
         /// </summary>
         public string GetMonthlyScheduleData(string lTaskName)
         {
@@ -1166,12 +1167,12 @@ namespace Automation.EventWatcherLibrary.Schedules
                 if (TS.GetTasks().FindByName(lTaskName).Triggers.Count > 0)
                 {
                     MonthlyTrigger TR = (MonthlyTrigger)TS.GetTasks().FindByName(lTaskName).Triggers[0];
-                    // When Days is non-zero the output has five lines, with Days second. Otherwise
-                    // it has four lines and Months is second.
+                    // When Days is non-zero the output has five fields, with Days second. Otherwise
+                    // it has four fields and Months is second.
                     if (TR.taskTrigger.Data.monthlyDate.Days != 0)
-                        ScheduleList = TR.BeginDate + System.Environment.NewLine + TR.taskTrigger.Data.monthlyDate.Days + System.Environment.NewLine + TR.Months + System.Environment.NewLine + TR.StartHour + System.Environment.NewLine + TR.StartMinute;
+                        ScheduleList = TR.BeginDate + "|" + TR.taskTrigger.Data.monthlyDate.Days + "|" + TR.Months + "|" + TR.StartHour + "|" + TR.StartMinute;
                     else
-                        ScheduleList = TR.BeginDate + System.Environment.NewLine + TR.Months + System.Environment.NewLine + TR.StartHour + System.Environment.NewLine + TR.StartMinute;
+                        ScheduleList = TR.BeginDate + "|" + TR.Months + "|" + TR.StartHour + "|" + TR.StartMinute;
                 }
                 return ScheduleList;
             }
@@ -1183,8 +1184,8 @@ namespace Automation.EventWatcherLibrary.Schedules
             }
         }
         /// <summary>
-        /// Returns begin date, weekdays, which week, months, start hour and start minute on
-        /// separate lines.
+        /// Returns begin date, weekdays, which week, months, start hour and start minute joined by
+        /// '|'.
         /// </summary>
         public string GetMonthlyDowScheduleData(string lTaskName)
         {
@@ -1197,7 +1198,7 @@ namespace Automation.EventWatcherLibrary.Schedules
                 if (TS.GetTasks().FindByName(lTaskName).Triggers.Count > 0)
                 {
                     MonthlyDOWTrigger TR = (MonthlyDOWTrigger)TS.GetTasks().FindByName(lTaskName).Triggers[0];
-                    ScheduleList = TR.BeginDate + System.Environment.NewLine + TR.WeekDays + System.Environment.NewLine + TR.WhichWeeks + System.Environment.NewLine + TR.Months + System.Environment.NewLine + TR.StartHour + System.Environment.NewLine + TR.StartMinute;
+                    ScheduleList = TR.BeginDate + "|" + TR.WeekDays + "|" + TR.WhichWeeks + "|" + TR.Months + "|" + TR.StartHour + "|" + TR.StartMinute;
                 }
                 return ScheduleList;
             }
@@ -1209,7 +1210,7 @@ namespace Automation.EventWatcherLibrary.Schedules
             }
         }
         /// <summary>
-        /// Returns begin date, start hour and start minute on separate lines.
+        /// Returns begin date, start hour and start minute joined by '|'.
         /// </summary>
         public string GetRunOnceScheduleData(string lTaskName)
         {
@@ -1222,7 +1223,7 @@ namespace Automation.EventWatcherLibrary.Schedules
                 if (TS.GetTasks().FindByName(lTaskName).Triggers.Count > 0)
                 {
                     RunOnceTrigger TR = (RunOnceTrigger)TS.GetTasks().FindByName(lTaskName).Triggers[0];
-                    ScheduleList = TR.BeginDate + System.Environment.NewLine + TR.StartHour + System.Environment.NewLine + TR.StartMinute;
+                    ScheduleList = TR.BeginDate + "|" + TR.StartHour + "|" + TR.StartMinute;
                 }
                 return ScheduleList;
             }
@@ -1284,8 +1285,8 @@ namespace Automation.EventWatcherLibrary.Schedules
             }
         }
         /// <summary>
-        /// Returns the begin date and then the task's idle minutes. The idle minutes are read from
-        /// the task, not from the trigger.
+        /// Returns the begin date and then the task's idle minutes, joined by '|'. The idle minutes
+        /// are read from the task, not from the trigger.
         /// </summary>
         public string GetIdleScheduleData(string lTaskName)
         {
@@ -1299,7 +1300,7 @@ namespace Automation.EventWatcherLibrary.Schedules
                 if (TS.GetTasks().FindByName(lTaskName).Triggers.Count > 0)
                 {
                     OnIdleTrigger TR = (OnIdleTrigger)TS.GetTasks().FindByName(lTaskName).Triggers[0];
-                    ScheduleList = TR.BeginDate + System.Environment.NewLine + TS.GetTasks().FindByName(lTaskName).GetIdleMinutes().ToString();
+                    ScheduleList = TR.BeginDate + "|" + TS.GetTasks().FindByName(lTaskName).GetIdleMinutes().ToString();
                 }
                 return ScheduleList;
             }
@@ -1655,9 +1656,9 @@ namespace Automation.EventWatcherLibrary.Schedules
                 if (string.IsNullOrEmpty(taskPath)) return string.Empty;
                 string extension = System.IO.Path.GetExtension(taskPath);
                 if ((extension == Automation.Common.EnvironmentVariables.EXT_TASKFILE) || (extension == ".xaml") || (extension == ".xamlx") || (extension == ".xls") || (extension == ".xlsx"))
-                    return "\"" + GlobalMembers.TaskExecutorPath + "\"";
+                    return "\"" + GlobalMembers.SecondaryAppPath + "\"";
                 if (extension == ".uis")
-                    return "\"" + GlobalMembers.HotKeyExePath + "\"";
+                    return "\"" + GlobalMembers.MainAppPath + "\"";
                 if (extension == ".exe")
                     return "\"" + taskPath + "\"";
                 return string.Empty;

@@ -266,7 +266,7 @@ namespace Automation.EventWatcherLibrary.Schedules
                             {
                                 info.Type = TaskStructure.ScheduleInfo.SchType.DateTime;
                                 info.DateTimeScheduleInfo = new TaskStructure.DateTimeScheduleInfo();
-                                info.DateTimeScheduleInfo.Type = TaskStructure.ScheduleInfo.DateTimeSchType.MonthlyDow;
+                                info.DateTimeScheduleInfo.Type = TaskStructure.ScheduleInfo.DateTimeSchType.MonthlyDOW;
                                 string monthSch = schedule.GetMonthlyDowScheduleData(schname);
                                 triggerValues = monthSch.Split('|');
                                 if (triggerValues != null)
@@ -302,19 +302,19 @@ namespace Automation.EventWatcherLibrary.Schedules
                             {
                                 info.Type = TaskStructure.ScheduleInfo.SchType.System;
                                 info.SystemScheduleInfo = new TaskStructure.SystemScheduleInfo();
-                                info.SystemScheduleInfo.Type = TaskStructure.ScheduleInfo.SystemSchType.DailyOnSystemStart;
+                                info.SystemScheduleInfo.Type = TaskStructure.ScheduleInfo.SystemSchType.OnSystemStart;
                             }
                             else if (scheduleType.Contains(Constants.TASK_TRIGGER_START_LOGON))
                             {
                                 info.Type = TaskStructure.ScheduleInfo.SchType.System;
                                 info.SystemScheduleInfo = new TaskStructure.SystemScheduleInfo();
-                                info.SystemScheduleInfo.Type = TaskStructure.ScheduleInfo.SystemSchType.DailyOnUserLogin;
+                                info.SystemScheduleInfo.Type = TaskStructure.ScheduleInfo.SystemSchType.OnLogon;
                             }
                             else if (scheduleType.Contains(Constants.TASK_TRIGGER_ON_IDLE))
                             {
                                 info.Type = TaskStructure.ScheduleInfo.SchType.System;
                                 info.SystemScheduleInfo = new TaskStructure.SystemScheduleInfo();
-                                info.SystemScheduleInfo.Type = TaskStructure.ScheduleInfo.SystemSchType.IdleTime;
+                                info.SystemScheduleInfo.Type = TaskStructure.ScheduleInfo.SystemSchType.OnIdle;
 
                                 int idleMinutes = 0;
                                 string idleSch = schedule.GetIdleScheduleData(schname);
@@ -346,8 +346,8 @@ namespace Automation.EventWatcherLibrary.Schedules
                                 if (expTime.ToShortDateString() == minTime.ToShortDateString()) expTime = DateTime.MaxValue;
                                 string endDatTime = expTime.ToString(Constants.DATE_TIME_FORMAT, Automation.SchedulerLibrary.Routines.SchCultureInfo);
 
-                                // HasEndDate is true when field 6 reads "disabled".
-                                info.DateTimeScheduleInfo.HasEndDate = ScheduleValues[6].ToLower() == "disabled";
+                                // HasEndDate is true when field 6 reads "True".
+                                info.DateTimeScheduleInfo.HasEndDate = ScheduleValues[6].ToLower() == "true";
                                 info.DateTimeScheduleInfo.StartDateTime = startDateTime;
                                 info.DateTimeScheduleInfo.EndDate = endDatTime;
 

@@ -35,7 +35,7 @@ namespace Automation.EventWatcherLibrary.TriggerCollections
                 }
                 else
                 {
-                    throw new ArgumentOutOfRangeException(TextResources.StringLookup.GetString(11956), index, TextResources.StringLookup.GetString(11970));
+                    throw new ArgumentOutOfRangeException(App.Licensing.StringTable.StringLookup.GetString(11956), index, App.Licensing.StringTable.StringLookup.GetString(11970));
                 }
             }
             set
@@ -47,7 +47,7 @@ namespace Automation.EventWatcherLibrary.TriggerCollections
                 }
                 else
                 {
-                    throw new ArgumentOutOfRangeException(TextResources.StringLookup.GetString(12018), index, TextResources.StringLookup.GetString(12032));
+                    throw new ArgumentOutOfRangeException(App.Licensing.StringTable.StringLookup.GetString(12018), index, App.Licensing.StringTable.StringLookup.GetString(12032));
                 }
             }
         }
@@ -77,7 +77,7 @@ namespace Automation.EventWatcherLibrary.TriggerCollections
             }
             else
             {
-                throw new ArgumentOutOfRangeException(TextResources.StringLookup.GetString(12080), index, TextResources.StringLookup.GetString(12094));
+                throw new ArgumentOutOfRangeException(App.Licensing.StringTable.StringLookup.GetString(12080), index, App.Licensing.StringTable.StringLookup.GetString(12094));
             }
         }
         void IList.Insert(int index, object value)
@@ -174,7 +174,7 @@ namespace Automation.EventWatcherLibrary.TriggerCollections
         {
             if (value.Bound)
             {
-                throw new ArgumentException(TextResources.StringLookup.GetString(12268));
+                throw new ArgumentException(App.Licensing.StringTable.StringLookup.GetString(12268));
             }
             ITaskTrigger iTrigger = null;
             ushort returnCode = 0;
@@ -183,7 +183,7 @@ namespace Automation.EventWatcherLibrary.TriggerCollections
             int index = codeCollection.Add(value);
             if (index != Convert.ToInt32(returnCode))
             {
-                throw new System.ApplicationException(TextResources.StringLookup.GetString(12378));
+                throw new System.ApplicationException(App.Licensing.StringTable.StringLookup.GetString(12378));
             }
             return Convert.ToInt32(returnCode);
         }
@@ -208,7 +208,7 @@ namespace Automation.EventWatcherLibrary.TriggerCollections
         {
             if (codeCollection.Count > array.Length - index)
             {
-                throw new ArgumentException(TextResources.StringLookup.GetString(12416));
+                throw new ArgumentException(App.Licensing.StringTable.StringLookup.GetString(12416));
             }
             for (int i = 0; i < codeCollection.Count; i++)
             {

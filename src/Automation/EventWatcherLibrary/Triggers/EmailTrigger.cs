@@ -34,6 +34,22 @@ namespace Automation.EventWatcherLibrary.Triggers
 
         }
 
+        /// <summary>
+        /// Reads the trigger back from its stored node; the password is decrypted with the key
+        /// BuildElements encrypts it with.
+        /// </summary>
+        public EmailTrigger(System.Xml.XmlNode node) : base(node)
+        {
+            HostName = node[Attribs.HostName.ToString()].InnerText;
+            PortNo = int.Parse(node[Attribs.Port.ToString()].InnerText);
+            PollMins = node[Attribs.PollMins.ToString()].InnerText;
+            UserName = node[Attribs.UserName.ToString()].InnerText;
+            Password = new Common.Security.SecurityMethods().DecryptString(node[Attribs.Password.ToString()].InnerText, App.Licensing.StringTable.StringLookup.GetString(12710));
+            Action = (EmailActions)Enum.Parse(typeof(EmailActions), node[Attribs.Action.ToString()].InnerText);
+            UseSSL = bool.Parse(node[Attribs.UseSSL.ToString()].InnerText);
+            Protocol = (Protocol)Enum.Parse(typeof(Protocol), node[Attribs.Protocol.ToString()].InnerText);
+        }
+
         public override string Insert()
         {
             return TaskStorage.TaskXmlStore.SaveTaskNode(ServiceType.Trigger, TriggerType.Email.ToString(), BuildElements());            
@@ -58,7 +74,7 @@ namespace Automation.EventWatcherLibrary.Triggers
 
             // Only the password is encrypted, with a key taken from the string resources. Every
             // other field is stored as plain text.
-            elementsList.Add(new Element(Attribs.Password.ToString(), sm.EncryptString(Password, TextResources.StringLookup.GetString(12710))));
+            elementsList.Add(new Element(Attribs.Password.ToString(), sm.EncryptString(Password, App.Licensing.StringTable.StringLookup.GetString(12710))));
             elementsList.Add(new Element(Attribs.Action.ToString(), Action.ToString()));
             elementsList.Add(new Element(Attribs.UseSSL.ToString(),UseSSL.ToString()));
             elementsList.Add(new Element(Attribs.TaskPath.ToString(), TaskPath));

@@ -26,6 +26,12 @@ namespace Automation.EventWatcherLibrary.Triggers
         { 
             
         }
+
+        public FileTrigger(System.Xml.XmlNode node) : base(node)
+        {
+            FilePath = node[Attribs.FilePath.ToString()].InnerText;
+            Action = (FileActions)Enum.Parse(typeof(FileActions), node[Attribs.Action.ToString()].InnerText);
+        }
         
         public override string Insert()
         {

@@ -25,6 +25,13 @@ namespace Automation.EventWatcherLibrary.Triggers
 
         }
 
+        public FolderTrigger(System.Xml.XmlNode node) : base(node)
+        {
+            FolderPath = node[Attribs.FolderName.ToString()].InnerText;
+            Action = (FolderActions)Enum.Parse(typeof(FolderActions), node[Attribs.Action.ToString()].InnerText);
+            IsSubFolder = bool.Parse(node[Attribs.IsSubFolder.ToString()].InnerText);
+        }
+
         public override string Insert()
         {
             return TaskXmlStore.SaveTaskNode(ServiceType.Trigger, TriggerType.Folder.ToString(), GetData());

@@ -10,6 +10,18 @@ namespace Automation.EventWatcherLibrary.Triggers
         private string _taskPath;
         private bool _enabled;
 
+        protected ITrigger() { }
+
+        /// <summary>
+        /// Reads back a stored node: the Id attribute and the TaskPath and Enabled elements.
+        /// </summary>
+        protected ITrigger(System.Xml.XmlNode node)
+        {
+            _id = node.Attributes["Id"].Value;
+            _taskPath = node[Attribs.TaskPath.ToString()].InnerText;
+            _enabled = bool.Parse(node[Attribs.Enabled.ToString()].InnerText);
+        }
+
         public string Id
         {
             get { return _id; }

@@ -20,6 +20,17 @@ namespace Automation.EventWatcherLibrary.Triggers
         public PerformanceTrigger() { }
 
         /// <summary>
+        /// Reads the trigger back from its stored node.
+        /// </summary>
+        public PerformanceTrigger(System.Xml.XmlNode node) : base(node)
+        {
+            DriveName = node[Attribs.DriveName.ToString()].InnerText;
+            Value = node[Attribs.Value.ToString()].InnerText;
+            Category = (PerformanceCategories)Enum.Parse(typeof(PerformanceCategories), node[Attribs.Category.ToString()].InnerText);
+            Action = (PerformaceActions)Enum.Parse(typeof(PerformaceActions), node[Attribs.Action.ToString()].InnerText);
+        }
+
+        /// <summary>
         /// Represtents the name of the drive
         /// </summary>
         public string DriveName;

@@ -28,6 +28,12 @@ namespace Automation.EventWatcherLibrary.Triggers
 
         }
 
+        public ProcessTrigger(System.Xml.XmlNode node) : base(node)
+        {
+            ProcessName = node[Attribs.ProcessName.ToString()].InnerText;
+            Action = (Actions)Enum.Parse(typeof(Actions), node[Attribs.Action.ToString()].InnerText);
+        }
+
         public override string Insert()
         {
             return TaskStorage.TaskXmlStore.SaveTaskNode(ServiceType.Trigger, TriggerType.Process.ToString(), BuildElements());

@@ -18,6 +18,16 @@ namespace Automation.EventWatcherLibrary.Triggers
         public ServiceTrigger() { }
 
         /// <summary>
+        /// Reads the trigger back from its stored node.
+        /// </summary>
+        public ServiceTrigger(System.Xml.XmlNode node) : base(node)
+        {
+            ServiceName = node[Attribs.ServiceName.ToString()].InnerText;
+            DisplayName = node[Attribs.DisplayName.ToString()].InnerText;
+            Action = (ServiceActions)Enum.Parse(typeof(ServiceActions), node[Attribs.Action.ToString()].InnerText);
+        }
+
+        /// <summary>
         /// Represents the name of the service.
         /// </summary>
         public string ServiceName = string.Empty;

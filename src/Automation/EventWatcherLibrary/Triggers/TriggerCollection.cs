@@ -123,7 +123,7 @@ namespace Automation.EventWatcherLibrary.Triggers
                 }
                 else
                 {
-                    filePathExp = "//" + ServiceType.Trigger + "[@" + Attribs.TaskPath + "=" + getInXML(TaskFilePath) + "]";
+                    filePathExp = "//" + ServiceType.Trigger + "[" + Attribs.TaskPath + "=" + getInXML(TaskFilePath) + "]";
                 }
             }
             else
@@ -231,7 +231,7 @@ namespace Automation.EventWatcherLibrary.Triggers
 
                 // The trigger stream is opened by this load and closed in finally whether the save
                 // succeeds or fails.
-                xdoc.Load((Stream)GlobalMembers.TriggerStream());
+                xdoc.Load((Stream)GlobalMembers.OpenTriggerFile());
 
                 i = 0;
 
@@ -250,9 +250,9 @@ namespace Automation.EventWatcherLibrary.Triggers
                             if ((nodeList[j].ChildNodes[k].Name == "taskpath"))
                             {
                                 // Every taskpath node of every listed type gets the value
-                                // ReplaceTaskPath returns; the node's own current text is not
+                                // ReplacePathPrefix returns; the node's own current text is not
                                 // passed in. Only the first taskpath child per node is changed.
-                                nodeList[j].ChildNodes[k].InnerText = GlobalMembers.ReplaceTaskPath(taskFilePath, oldPath, newPath);
+                                nodeList[j].ChildNodes[k].InnerText = GlobalMembers.ReplacePathPrefix(taskFilePath, oldPath, newPath);
                                 break;
                             }
                             k++;
@@ -262,7 +262,7 @@ namespace Automation.EventWatcherLibrary.Triggers
 
                     i++;
                 }
-                xdoc.Save(GlobalMembers.TriggerStore);
+                xdoc.Save(GlobalMembers.TriggerFilePath);
                 return "";
             }
             catch (Exception ex)
@@ -273,7 +273,8 @@ namespace Automation.EventWatcherLibrary.Triggers
             }
             finally
             {
-                GlobalMembers.CloseTriggerStream();
+                GlobalMembers.CloseTriggerFile();
+                GlobalMembers.ReleaseFileLock();
             }
         }
 
@@ -288,15 +289,14 @@ namespace Automation.EventWatcherLibrary.Triggers
             try
             {
                 XmlDocument xDoc = new XmlDocument();
-                xDoc.Load((Stream)GlobalMembers.TriggerStream());
+                xDoc.Load((Stream)GlobalMembers.OpenTriggerFile());
 
                 // The old path sits inside double quotes in the XPath, so a path containing a
                 // double quote breaks the query and the error text is returned.
-                XmlNodeList nodes = xDoc.SelectNodes("//" + ServiceType.Trigger + "[@" + Attribs.TaskPath + "=\"" + oldTaskPath + "\"]");
-                // Throws if a matching node has no task path child, so nothing is saved.
+                XmlNodeList nodes = xDoc.SelectNodes("//" + ServiceType.Trigger + "[" + Attribs.TaskPath + "=\"" + oldTaskPath + "\"]");
                 foreach (XmlNode node in nodes) node[Attribs.TaskPath.ToString()].InnerText = newTaskPath;
                 
-                xDoc.Save(GlobalMembers.TriggerStore);
+                xDoc.Save(GlobalMembers.TriggerFilePath);
                 return "";
             }
             catch (Exception ex)
@@ -307,7 +307,8 @@ namespace Automation.EventWatcherLibrary.Triggers
             }
             finally
             {
-                GlobalMembers.CloseTriggerStream();
+                GlobalMembers.CloseTriggerFile();
+                GlobalMembers.ReleaseFileLock();
             }
         }
 
@@ -321,7 +322,7 @@ namespace Automation.EventWatcherLibrary.Triggers
             {
             XmlDocument xDoc = new XmlDocument();
 
-            xDoc.Load((Stream)GlobalMembers.TriggerStream());
+            xDoc.Load((Stream)GlobalMembers.OpenTriggerFile());
 
             XmlNodeList nodes = xDoc.SelectNodes("//" + ServiceType.Trigger);
 
@@ -335,7 +336,7 @@ namespace Automation.EventWatcherLibrary.Triggers
                     xDoc.DocumentElement.RemoveChild(nodes[i]);
             }
                 // Save is reached only if every node was checked without error.
-                xDoc.Save(GlobalMembers.TriggerStore);
+                xDoc.Save(GlobalMembers.TriggerFilePath);
                 return "";
             }
             catch (Exception ex)
@@ -346,7 +347,8 @@ namespace Automation.EventWatcherLibrary.Triggers
             }
             finally
             {
-                GlobalMembers.CloseTriggerStream();
+                GlobalMembers.CloseTriggerFile();
+                GlobalMembers.ReleaseFileLock();
             }
         }
 

@@ -22,6 +22,15 @@ namespace Automation.EventWatcherLibrary.Triggers
         public WindowTrigger() { }
 
         /// <summary>
+        /// Reads the trigger back from its stored node.
+        /// </summary>
+        public WindowTrigger(System.Xml.XmlNode node) : base(node)
+        {
+            WindowTitle = node[Attribs.Title.ToString()].InnerText;
+            Action = (Actions)Enum.Parse(typeof(Actions), node[Attribs.Action.ToString()].InnerText);
+        }
+
+        /// <summary>
         /// Represents the title of the active windows.
         /// </summary>
         public string WindowTitle = string.Empty;
