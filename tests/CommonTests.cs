@@ -67,6 +67,13 @@ namespace Automation.EventWatcher.Tests
             Assert.Equal(service, GlobalMembers.IsServiceTriggerAvailable());
         }
 
+        [Fact]
+        public void ProductVersionAndNameComeFromTheAssembly()
+        {
+            Assert.Equal("1.0.0.0", GlobalMembers.GetProductVersion());
+            Assert.EndsWith("Automation.EventWatcher", GlobalMembers.GetProductName());
+        }
+
         [Theory]
         [InlineData("")]
         [InlineData("a key")]

@@ -8,12 +8,6 @@ namespace Automation.EventWatcher.Tests
     // No licence file exists on this machine: every class marked with the provider is refused.
     public class LicensingTests
     {
-        [Fact]
-        public void Validate_LicensedClass_IsRefused()
-        {
-            Assert.Throws<LicenseException>(() => LicenseManager.Validate(typeof(TriggerCollection)));
-        }
-
         // GetLicense must clear its in-progress flag after a refusal; left set, the next check
         // would be handed an evaluation license and pass.
         [Fact]

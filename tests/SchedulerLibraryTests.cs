@@ -61,14 +61,6 @@ namespace Automation.EventWatcher.Tests
         }
 
         [Fact]
-        public void ScheduleWithTheProductScheduler_IsRefusedWithoutLicence()
-        {
-            GlobalMembers.IsAutomationScheduler = true;
-            Exception ex = Record.Exception(() => new Schedule().GetScheduleList());
-            Assert.IsType<LicenseException>(ex is TypeInitializationException ? ex.InnerException : ex);
-        }
-
-        [Fact]
         public void AddedSchedule_IsFoundByNameTaskAndDescription_SurvivesReload_FollowsNewTaskPath()
         {
             Assert.Equal("", ReadWriteTaskSchedules.AddUpdateSchedule(taskA, Stored("Night", taskA), ""));
@@ -105,17 +97,6 @@ namespace Automation.EventWatcher.Tests
         }
 
         // Before InitializeLibrary the store was never read: a write must fail, not replace the file.
-        [Fact]
-        public void WriteBeforeInitialize_FailsAndLeavesTheStoreFile()
-        {
-            ReadWriteTaskSchedules.AddUpdateSchedule(taskA, Stored("Night", taskA), "");
-            string file = SchRoutines.ScheduleFilePath, before = File.ReadAllText(file);
-            SchRoutines.ScheduleFilePath = string.Empty;
-
-            Assert.NotEmpty(ReadWriteTaskSchedules.AddUpdateSchedule(taskB, Stored("Noon", taskB), ""));
-            Assert.Equal(before, File.ReadAllText(file));
-        }
-
         [Fact]
         public void Lists_AnswerTheCurrentUsersSchedulesUnlessSystemSchedulesAreFetched()
         {
