@@ -805,7 +805,9 @@ namespace Automation.EventWatcherLibrary
 
                         exePath = objSchedule.GetTaskPathFromParameter(strDataarr[5]);
 
-                        if (exePath.StartsWith(_automationDirPath + "\\TaskFiles"))
+                        // Only tasks under the base product folder can be in the map that
+                        // GetMigratedTasksList builds.
+                        if (exePath.StartsWith(Path.Combine(_automationDirPath, Common.EnvironmentVariables.BaseProductName)))
                         {
                             if (exePath.EndsWith("\\")) exePath = exePath.Replace(@"\", string.Empty);
 

@@ -19,10 +19,8 @@ namespace Automation.EventWatcherLibrary.Schedules
             SetStartTime(Convert.ToUInt16(hour), Convert.ToUInt16(minutes));            
             taskTrigger.Type = TaskTriggerType.TIME_TRIGGER_MONTHLYDATE;
             taskTrigger.Data.monthlyDate.Months = Convert.ToUInt16(months);
-            long day=0;
-            // Day 5 gives 2^4 = 16.
-            day = (long)Math.Pow(2,daysOfMonth[0]-1);
-            taskTrigger.Data.monthlyDate.Days = Convert.ToUInt32(day);
+            // Each given day d sets bit d-1, as the Days setter does; a day outside 1-31 throws.
+            taskTrigger.Data.monthlyDate.Days = Convert.ToUInt32(IntArrayToBitArray(daysOfMonth));
         }
 
         public MonthlyTrigger(short hour, short minutes, int[] daysOfMonth)

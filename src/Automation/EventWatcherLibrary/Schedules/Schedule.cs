@@ -950,9 +950,9 @@ namespace Automation.EventWatcherLibrary.Schedules
                             foundtask = false;
                             // An empty parameter means the extension is not a task, workflow,
                             // spreadsheet or .uis file, such as an .exe. Those are matched on the
-                            // program to run instead of the argument.
+                            // program to run, in the quoted form the Add methods store.
                             if (string.IsNullOrEmpty(scheduleTaskpath))
-                                foundtask = TS.GetTasks().FindByName(AllTasks[I]).GetApplicationToRun().ToUpper() == lTaskFilePath.ToUpper() ? true : false;
+                                foundtask = TS.GetTasks().FindByName(AllTasks[I]).GetApplicationToRun().ToUpper() == GetExecutorPath(lTaskFilePath).ToUpper() ? true : false;
                             else
                                 foundtask = TS.GetTasks().FindByName(AllTasks[I]).GetApplicationArgument().ToUpper() == scheduleTaskpath.ToUpper() ? true : false;
 
@@ -1430,10 +1430,10 @@ namespace Automation.EventWatcherLibrary.Schedules
                             fixScheduleTask = taskname;
                             tdata = TS.FindTask(fixScheduleTask);
                             if (tdata == null) continue;
-                            // The old path must be followed directly by a quote. This stops an old
-                            // path that is a prefix of a longer one from matching. For example,
-                            // C:\a\b does not match an argument holding C:\a\bc.
-                            if (tdata.GetDescription().Equals(GlobalMembers.ScheduledTaskDescription) && tdata.GetApplicationArgument().Contains(oldPath + "\""))
+                            // The old path must be followed directly by a quote or by a run flag's
+                            // " /". This stops an old path that is a prefix of a longer one from
+                            // matching. For example, C:\a\b does not match an argument holding C:\a\bc.
+                            if (tdata.GetDescription().Equals(GlobalMembers.ScheduledTaskDescription) && (tdata.GetApplicationArgument().Contains(oldPath + "\"") || tdata.GetApplicationArgument().Contains(oldPath + " /")))
                             {
                                 // Stored credentials are replaced only when a user name is given.
                                 // Otherwise the task keeps its existing account.
@@ -1600,8 +1600,8 @@ namespace Automation.EventWatcherLibrary.Schedules
                 // occurrence, so the same text earlier in the path stays.
                 if (val.EndsWith(" /Execute"))
                     val = val.Substring(0, val.LastIndexOf(" /Execute"));
-                if (val.EndsWith(" /SoloJob"))
-                    val = val.Substring(0, val.LastIndexOf(" /SoloJob"));
+                if (val.EndsWith(" /soloJob"))
+                    val = val.Substring(0, val.LastIndexOf(" /soloJob"));
                 if (val.EndsWith(" /RunWorkFlow"))
                     val = val.Substring(0, val.LastIndexOf(" /RunWorkFlow"));
             }
@@ -1703,6 +1703,10 @@ namespace Automation.EventWatcherLibrary.Schedules
             {
                 return SchedulerLibrary.ReadWriteTaskSchedules.DeleteScheduleByNameAndTaskPath(scheduleName, taskFilePath);
             }
+            // With the Windows scheduler, the named schedule is deleted only when it runs the task file.
+            string[] schedules = GetScheduleListByTask(taskFilePath);
+            if (schedules != null && schedules.Any(name => string.Equals(name, scheduleName, StringComparison.OrdinalIgnoreCase)))
+                return DeleteScheduleByName(scheduleName);
             return "";
         }
     }

@@ -179,8 +179,8 @@ namespace Automation.EventWatcherLibrary.Triggers
         private string getInXML(string value)
         {
             // XPath 1.0 literals cannot escape quotes, so a value holding an apostrophe is split
-            // on it and rejoined with concat. For "a'b" this builds concat("a","b"), which drops
-            // the apostrophe from the text being compared.
+            // on it and rejoined with concat, the apostrophe put back between the parts: for
+            // "a'b" this builds concat("a","'","b").
             try
             {
                 string strEscapedValue = "";
@@ -192,7 +192,7 @@ namespace Automation.EventWatcherLibrary.Triggers
                     foreach (string strSplit in strArrSplits)
                     {
                         if (strEscapedValue != "")
-                            strEscapedValue += ",";
+                            strEscapedValue += ",\"'\",";
 
                         strEscapedValue += "\"" + strSplit + "\"";
                     }
@@ -222,8 +222,8 @@ namespace Automation.EventWatcherLibrary.Triggers
         {
             try
             {
-                // Lists only these node names; hotkey triggers are not visited.
-                string[] arryTriggerType = { "//file", "//folder", "//email", "//performance", "//process", "//service", "//window" };
+                // Lists only these trigger types; hotkey triggers are not visited.
+                string[] arryTriggerType = { "File", "Folder", "Email", "Performance", "Process", "Service", "Window" };
 
                 XmlDocument xdoc = new XmlDocument();
                 int i = 0, j = 0, k = 0;
@@ -237,7 +237,7 @@ namespace Automation.EventWatcherLibrary.Triggers
 
                 while (!(i > arryTriggerType.Length - 1))
                 {
-                    nodeList = xdoc.DocumentElement.SelectNodes(arryTriggerType[i]);
+                    nodeList = xdoc.DocumentElement.SelectNodes("//" + ServiceType.Trigger + "[@" + Attribs.Type + "='" + arryTriggerType[i] + "' and " + Attribs.TaskPath + "=" + getInXML(taskFilePath) + "]");
 
                     j = 0;
 
@@ -247,11 +247,11 @@ namespace Automation.EventWatcherLibrary.Triggers
 
                         while (!(k > nodeList[j].ChildNodes.Count - 1))
                         {
-                            if ((nodeList[j].ChildNodes[k].Name == "taskpath"))
+                            if ((nodeList[j].ChildNodes[k].Name == Attribs.TaskPath.ToString()))
                             {
-                                // Every taskpath node of every listed type gets the value
-                                // ReplacePathPrefix returns; the node's own current text is not
-                                // passed in. Only the first taskpath child per node is changed.
+                                // Each trigger of the listed types whose task path is taskFilePath
+                                // gets it with the old prefix replaced; other triggers keep theirs.
+                                // Only the first TaskPath child per node is changed.
                                 nodeList[j].ChildNodes[k].InnerText = GlobalMembers.ReplacePathPrefix(taskFilePath, oldPath, newPath);
                                 break;
                             }
