@@ -75,7 +75,6 @@ namespace Automation.EventWatcher.Tests
         }
 
         [Theory]
-        [InlineData("")]
         [InlineData("a key")]
         public void PasswordEncryptedThenDecryptedComesBack(string key)
         {

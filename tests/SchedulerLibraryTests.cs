@@ -96,7 +96,16 @@ namespace Automation.EventWatcher.Tests
             Assert.Equal(gone ? new[] { "Noon" } : new[] { "Night", "Noon" }, ScheduleRetrievalMethods.GetScheduleNamesList("").OrderBy(n => n));
         }
 
-        // Before InitializeLibrary the store was never read: a write must fail, not replace the file.
+        [Fact]
+        public void FailedWrite_LeavesTheStoreInMemoryAsItWas()
+        {
+            ReadWriteTaskSchedules.AddUpdateSchedule(taskA, Stored("Night", taskA), "");
+            SchRoutines.ScheduleFilePath = Path.Combine(folder, "missing", "Test.xml");
+
+            Assert.NotEqual("", ReadWriteTaskSchedules.DeleteScheduleByName("Night"));
+            Assert.Equal(new[] { "Night" }, ScheduleRetrievalMethods.GetScheduleNamesList(taskA));
+        }
+
         [Fact]
         public void Lists_AnswerTheCurrentUsersSchedulesUnlessSystemSchedulesAreFetched()
         {

@@ -20,7 +20,7 @@ namespace TaskStructure
     /// A schedule with the key of the task entry it is kept under; Schedule is null when a lookup
     /// found nothing.
     /// </summary>
-    public struct ScheduleInfoWithKey
+    internal struct ScheduleInfoWithKey
     {
         public int TaskScheduleKey;
         public ScheduleInfo Schedule;

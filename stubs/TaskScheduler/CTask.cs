@@ -75,6 +75,7 @@ namespace TaskSchedulerInterop
 
         public void GetStatus(out int status)
         {
+            // True of every task here: this stand-in keeps tasks but never runs one.
             status = SCHED_S_TASK_HAS_NOT_RUN;
         }
 

@@ -40,7 +40,9 @@ namespace Automation.EventWatcherLibrary
         static internal bool IsInitialized = true;
 
         /// <summary>
-        /// The trigger store works only while this is true; a host may turn it off.
+        /// While this is false, the trigger store does not update, remove, select or launch
+        /// (TaskXmlStore.UpdateTaskNode, RemoveTaskNode, SelectTaskNodes, LaunchFile) and GetNextId
+        /// answers "1"; SaveTaskNode and SetNodeValues still write. A host may turn it off.
         /// </summary>
         public static bool IsWatchingEnabled = true;
 

@@ -3,14 +3,14 @@ using System.IO;
 
 namespace Automation.SchedulerLibrary
 {
-    public enum SchedulerModules
+    internal enum SchedulerModules
     {
         EventWatcher,
         WATCHER = EventWatcher,
         Scheduler
     }
 
-    public enum SchedulerLogTypes
+    internal enum SchedulerLogTypes
     {
         Info,
         Error,
@@ -20,7 +20,7 @@ namespace Automation.SchedulerLibrary
     /// <summary>
     /// The scheduler's log: one line per entry in a file in the product's folder.
     /// </summary>
-    public static class Logger
+    internal static class Logger
     {
         private static readonly object sync = new object();
 

@@ -12,7 +12,7 @@ namespace Automation.SchedulerLibrary
     /// Writes of the product's scheduler. Each one changes the store under the task file path the
     /// schedule runs (its Argument), saves the store file and answers "" or the error text.
     /// </summary>
-    public static class ReadWriteTaskSchedules
+    internal static class ReadWriteTaskSchedules
     {
         private static readonly XmlSerializer Serializer = new XmlSerializer(typeof(List<TaskSchedules>), new XmlRootAttribute("Schedules"));
 
@@ -83,7 +83,8 @@ namespace Automation.SchedulerLibrary
         }
 
         /// <summary>
-        /// Runs change on a copy of the dictionary, saves it and makes it the store's.
+        /// Runs change on a copy of the dictionary, each entry with its own schedule list, saves it
+        /// and makes it the store's; on an error the store in memory stays as it was.
         /// </summary>
         private static string Write(Action<Dictionary<int, TaskSchedules>> change)
         {
@@ -92,7 +93,7 @@ namespace Automation.SchedulerLibrary
                 try
                 {
                     if (string.IsNullOrEmpty(Routines.ScheduleFilePath)) return "The scheduler library is not initialized.";
-                    Dictionary<int, TaskSchedules> dic = new Dictionary<int, TaskSchedules>(Routines.TaskSchedulesDictionary);
+                    Dictionary<int, TaskSchedules> dic = Routines.TaskSchedulesDictionary.ToDictionary(e => e.Key, e => new TaskSchedules { Key = e.Value.Key, TaskPath = e.Value.TaskPath, _schedules = new List<ScheduleInfo>(e.Value._schedules) });
                     change(dic);
                     string result = SaveStore(dic);
                     if (string.IsNullOrEmpty(result)) Routines.TaskSchedulesDictionary = dic;

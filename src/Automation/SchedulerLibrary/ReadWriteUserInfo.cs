@@ -7,7 +7,7 @@ namespace Automation.SchedulerLibrary
     /// The user new schedules are filed under. The store keeps each user's name once, under the id
     /// of its place in Users (1-based); the password is neither kept nor stored.
     /// </summary>
-    public static class ReadWriteUserInfo
+    internal static class ReadWriteUserInfo
     {
         private static string userName = string.Empty;
 

@@ -7,7 +7,7 @@ namespace Automation.SchedulerLibrary
     /// Watches the store file's folder and reloads the store when the file is changed by someone
     /// else (the store's own saves are recognised by their write time).
     /// </summary>
-    public static class RefreshScheduleAlgorithm
+    internal static class RefreshScheduleAlgorithm
     {
         private static FileSystemWatcher watcher;
 

@@ -10,7 +10,7 @@ namespace Automation.SchedulerLibrary
     /// State of the product's own scheduler: its store, loaded by InitializeLibrary from one file in
     /// the product's folder, and the date pattern its schedules are kept in.
     /// </summary>
-    public static class Routines
+    internal static class Routines
     {
         public enum ApplicationSourceType { EventWatcher }
 

@@ -11,7 +11,7 @@ namespace Automation.SchedulerLibrary
     /// current user's schedules unless Routines.IsFetchSystemSchedules is set. The Data methods
     /// answer the text layout of Schedule's Windows branch.
     /// </summary>
-    public static class ScheduleRetrievalMethods
+    internal static class ScheduleRetrievalMethods
     {
         /// <summary>
         /// The names of the schedules that run taskPath; "" gives every schedule.
