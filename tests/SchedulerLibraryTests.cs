@@ -99,6 +99,7 @@ namespace Automation.EventWatcher.Tests
         [Fact]
         public void FailedWrite_LeavesTheStoreInMemoryAsItWas()
         {
+            RefreshScheduleAlgorithm.StopScheduleDirectoryWatcher(); // its reload would read the failing path
             ReadWriteTaskSchedules.AddUpdateSchedule(taskA, Stored("Night", taskA), "");
             SchRoutines.ScheduleFilePath = Path.Combine(folder, "missing", "Test.xml");
 
