@@ -157,17 +157,24 @@ namespace Automation.EventWatcher.Tests
             Assert.Equal(DaysOfTheWeek.Monday | DaysOfTheWeek.Friday, weekly.WeekDays);
             Assert.Equal(3, weekly.WeeksInterval);
             Assert.Equal(new[] { 15, 15, 59 }, new[] { daily.IntervalMinutes, weekly.IntervalMinutes, runOnce.IntervalMinutes });
+
+            // An interval with no duration: no repetition, in the trigger and the schedule.
+            ScheduleInfo noRepeat = Stored("n", taskA);
+            noRepeat.DateTimeScheduleInfo.RepeatDuration = 0;
+            Assert.Equal(0, ((DailyTrigger)ScheduleConverter.CreateTrigger(noRepeat)).IntervalMinutes);
+            Assert.Equal(0, noRepeat.DateTimeScheduleInfo.RepeatInterval);
         }
 
         [Theory]
         [InlineData(true, "LSA", ScheduleInfo.SchSource.Deployment)]
         [InlineData(false, "ContentDirector", ScheduleInfo.SchSource.Content)]
         [InlineData(false, "LSA", ScheduleInfo.SchSource.Template)]
-        public void BuildScheduleInfo_PicksTheSourceByDescriptionAndProductType(bool deployed, string productType, ScheduleInfo.SchSource expected)
+        [InlineData(null, "LSA", ScheduleInfo.SchSource.Template)]
+        public void BuildScheduleInfo_PicksTheSourceByDescriptionAndProductType(bool? deployed, string productType, ScheduleInfo.SchSource expected)
         {
             File.WriteAllText(settingsPath, "<ProductSettings ProductType=\"" + productType + "\" CertificateType=\"Scheduler\" />");
             ScheduleConverter.TaskDefinition definition = new ScheduleConverter.TaskDefinition { Name = "n", TargetPath = "\"run.exe\"", Argument = taskA,
-                Description = deployed ? GlobalMembers.DeployedTaskDescription.ToUpper() : "Scheduled Task", ScheduleType = ScheduleInfo.SchType.DateTime };
+                Description = deployed == null ? null : deployed.Value ? GlobalMembers.DeployedTaskDescription.ToUpper() : "Scheduled Task", ScheduleType = ScheduleInfo.SchType.DateTime };
 
             ScheduleInfo info = ScheduleConverter.BuildScheduleInfo(definition);
 

@@ -67,10 +67,10 @@ namespace ScheduleMapping
                             trigger.BeginDate = startDate.Date;
                             if (dateTimeInfo.HasEndDate) trigger.EndDate = endDate;
                             // Keeps the repeat interval below the duration, e.g. interval 60 with
-                            // duration 30 becomes 29. This writes back into the caller's schedule
-                            // object.
+                            // duration 30 becomes 29, and 0 with duration 0 (no repetition). This
+                            // writes back into the caller's schedule object.
                             if (dateTimeInfo.RepeatInterval > dateTimeInfo.RepeatDuration)
-                                dateTimeInfo.RepeatInterval = (short)(dateTimeInfo.RepeatDuration - 1);
+                                dateTimeInfo.RepeatInterval = (short)Math.Max(dateTimeInfo.RepeatDuration - 1, 0);
                             trigger.DurationMinutes = dateTimeInfo.RepeatDuration;
                             trigger.IntervalMinutes = dateTimeInfo.RepeatInterval;
                         }
@@ -126,9 +126,9 @@ namespace ScheduleMapping
                 info.Author = Automation.Common.Routines.GetProductTitle();
                 info.Description = definition.Description;
                 Automation.Common.Routines.ProductTypes schType = Automation.Common.Routines.GetProductType();
-                // Deployment is matched by description ignoring case; a null description throws
-                // and the info is returned only partly filled.
-                if (definition.Description.ToLower().Equals(Automation.EventWatcherLibrary.GlobalMembers.DeployedTaskDescription.ToLower()))
+                // Deployment is matched by description ignoring case; a null description is no
+                // deployment.
+                if ((definition.Description ?? string.Empty).ToLower().Equals(Automation.EventWatcherLibrary.GlobalMembers.DeployedTaskDescription.ToLower()))
                 {
                     info.Source = TaskStructure.ScheduleInfo.SchSource.Deployment;
                 }

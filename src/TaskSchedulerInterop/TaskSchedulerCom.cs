@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.InteropServices;
 
 namespace TaskSchedulerInterop
 {
@@ -6,6 +7,7 @@ namespace TaskSchedulerInterop
     /// The Task Scheduler service (ITaskScheduler), with the calls the wrapper makes. A failing call
     /// throws; an unknown name makes Activate and Delete throw FileNotFoundException.
     /// </summary>
+    [Guid("148BD527-A2AB-11CE-B11F-00AA00530503")]
     internal interface ITaskSchedulerCom
     {
         void SetTargetComputer(string computer);
@@ -32,6 +34,7 @@ namespace Automation.EventWatcherLibrary.Schedules
     /// A work item of the Task Scheduler (ITask): its program, settings and triggers. Nothing
     /// reaches the scheduler until Save, which registers the work item under its name.
     /// </summary>
+    [Guid("148BD524-A2AB-11CE-B11F-00AA00530503")]
     internal interface ITaskDefinitionCom
     {
         void CreateTrigger(ref ushort newTriggerIndex, ref ITaskTrigger trigger);

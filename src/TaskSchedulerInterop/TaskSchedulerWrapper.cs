@@ -18,6 +18,8 @@ namespace TaskSchedulerInterop
 
         internal static Guid _CLSID_TaskScheduler = Marshal.GenerateGuidForType(typeof(CTaskScheduler));
         internal static Guid schedulerInterfaceGuid = Marshal.GenerateGuidForType(typeof(ITaskSchedulerCom));
+        internal static Guid _CLSID_Task = Marshal.GenerateGuidForType(typeof(CTask));
+        internal static Guid taskInterfaceGuid = Marshal.GenerateGuidForType(typeof(ITaskDefinitionCom));
 
         public TaskSchedulerWrapper(string domain)
         {
@@ -103,7 +105,7 @@ namespace TaskSchedulerInterop
             try
             {
                 object pUnk = null;
-                iTaskScheduler.NewWorkItem(taskName, ref schedulerInterfaceGuid, ref _CLSID_TaskScheduler, ref pUnk);
+                iTaskScheduler.NewWorkItem(taskName, ref _CLSID_Task, ref taskInterfaceGuid, ref pUnk);
                 ITaskDefinitionCom itask = (ITaskDefinitionCom)pUnk;
                 RegisteredTask taskInstance = new RegisteredTask(itask, taskName);
 
@@ -143,7 +145,7 @@ namespace TaskSchedulerInterop
             try
             {
                 object pUnk = null;
-                iTaskScheduler.Activate(taskName, ref _CLSID_TaskScheduler, ref pUnk);
+                iTaskScheduler.Activate(taskName, ref taskInterfaceGuid, ref pUnk);
                 ITaskDefinitionCom task = (ITaskDefinitionCom)pUnk;
                 return new RegisteredTask(task, taskName);
             }

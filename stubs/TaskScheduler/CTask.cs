@@ -3,10 +3,12 @@
 // settings and triggers in memory; Save registers a copy under its name with CTaskScheduler.
 using System;
 using System.Collections.Generic;
+using System.Runtime.InteropServices;
 using Automation.EventWatcherLibrary.Schedules;
 
 namespace TaskSchedulerInterop
 {
+    [Guid("148BD520-A2AB-11CE-B11F-00AA00530503")]
     internal class CTask : ITaskDefinitionCom
     {
         // A stand-in work item never runs.

@@ -1,14 +1,17 @@
 // Stand-in for CTaskScheduler, the COM class of the Windows Task Scheduler service, which can't be
 // had on this machine. It keeps the saved work items in memory for the life of the process and
 // answers as the service does: Enum hands the names out in task memory, Activate gives a copy of
-// a saved work item, and Activate or Delete of an unknown name fails with file-not-found.
+// a saved work item, Activate or Delete of an unknown name fails with file-not-found, and a work
+// item is handed out only as the work item class and interface.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Runtime.InteropServices;
+using Automation.EventWatcherLibrary.Schedules;
 
 namespace TaskSchedulerInterop
 {
+    [Guid("148BD52A-A2AB-11CE-B11F-00AA00530503")]
     internal class CTaskScheduler : ITaskSchedulerCom
     {
         // The saved work items by name; task names are not case-sensitive.
@@ -26,6 +29,7 @@ namespace TaskSchedulerInterop
 
         public void Activate(string name, ref Guid riid, ref object unknown)
         {
+            if (riid != typeof(ITaskDefinitionCom).GUID) throw NoInterface();
             CTask workItem;
             if (!SavedWorkItems.TryGetValue(name, out workItem))
             {
@@ -47,11 +51,18 @@ namespace TaskSchedulerInterop
         /// </summary>
         public void NewWorkItem(string taskName, ref Guid rclsid, ref Guid riid, ref object unknown)
         {
+            if (rclsid != typeof(CTask).GUID || riid != typeof(ITaskDefinitionCom).GUID) throw NoInterface();
             if (SavedWorkItems.ContainsKey(taskName))
             {
                 throw new COMException("The file exists.", unchecked((int)0x80070050));
             }
             unknown = new CTask(taskName);
+        }
+
+        // E_NOINTERFACE, for a class or interface other than the work item's.
+        private static Exception NoInterface()
+        {
+            return new InvalidCastException("No such interface supported");
         }
 
         // The service answers ERROR_FILE_NOT_FOUND, which interop raises as FileNotFoundException.

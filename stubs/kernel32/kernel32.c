@@ -13,15 +13,14 @@
  *    list by a second NUL; otherwise it gives the key's value, or the default when there is
  *    none (or no file). It answers the number of characters copied, leaving out the last NUL,
  *    cut to fit the buffer.
- *  - WritePrivateProfileString takes ANSI (UTF-8) strings and only deletes: with no value it
- *    removes the key, with no key the whole section, and answers whether it removed anything.
- *    Any other request fails.
+ *  - WritePrivateProfileString takes UTF-16 strings too (CharSet.Unicode) and only deletes: with
+ *    no value it removes the key, with no key the whole section, and answers whether it removed
+ *    anything. Any other request fails.
  */
 #include <stdint.h>
 #include <stdio.h>
 #include <stdlib.h>
 #include <string.h>
-#include <strings.h>
 
 static unsigned char *read_file(const char *path, size_t *len)
 {
@@ -86,11 +85,6 @@ static int same_w(const uint16_t *w, const unsigned char *s, size_t n)
     for (i = 0; i < n; i++)
         if (!w[i] || fold(w[i]) != fold(s[i])) return 0;
     return w[i] == 0;
-}
-
-static int same_a(const char *a, const unsigned char *s, size_t n)
-{
-    return strlen(a) == n && strncasecmp(a, (const char *)s, n) == 0;
 }
 
 /* The UTF-16 file name as a UTF-8 path. */
@@ -187,23 +181,29 @@ uint32_t GetPrivateProfileString(const uint16_t *section, const uint16_t *key, c
     return size - 2;
 }
 
-int WritePrivateProfileString(const char *section, const char *key, const char *value, const char *file)
+int WritePrivateProfileString(const uint16_t *section, const uint16_t *key, const uint16_t *value, const uint16_t *file)
 {
     unsigned char *data, *out;
     const unsigned char *p, *line, *name, *val;
     size_t len, nlen, vlen;
     int in = 0, done = 0, kind;
+    char *path;
     FILE *f;
 
-    if (!section || value || !file || !(data = read_file(file, &len))) return 0;
+    if (!section || value || !file || !(path = utf8_path(file))) return 0;
+    if (!(data = read_file(path, &len)))
+    {
+        free(path);
+        return 0;
+    }
 
     /* Keeps the lines that stay, moving them up over those removed. */
     for (p = out = data; p < data + len; )
     {
         line = p;
         kind = next_line(&p, data + len, &name, &nlen, &val, &vlen);
-        if (kind == 1) in = same_a(section, name, nlen);
-        if (in && (!key || (kind == 2 && same_a(key, name, nlen))))
+        if (kind == 1) in = same_w(section, name, nlen);
+        if (in && (!key || (kind == 2 && same_w(key, name, nlen))))
         {
             done = 1;
             continue;
@@ -214,10 +214,11 @@ int WritePrivateProfileString(const char *section, const char *key, const char *
 
     if (done)
     {
-        f = fopen(file, "wb");
+        f = fopen(path, "wb");
         done = f && fwrite(data, 1, out - data, f) == (size_t)(out - data);
         if (f && fclose(f) != 0) done = 0;
     }
     free(data);
+    free(path);
     return done;
 }

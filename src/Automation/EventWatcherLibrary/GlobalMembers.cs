@@ -171,7 +171,7 @@ namespace Automation.EventWatcherLibrary
 
             try
             {
-                if (string.IsNullOrEmpty(ErrorLogFilePath)) ErrorLogFilePath = (Environment.SpecialFolder.Personal) + "\\ErrorLog.txt";
+                if (string.IsNullOrEmpty(ErrorLogFilePath)) ErrorLogFilePath = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "\\ErrorLog.txt";
 
                 if (!File.Exists(ErrorLogFilePath))
                 {

@@ -57,7 +57,7 @@ namespace Automation.EventWatcherLibrary
             uint nSize,
             string lpFileName);
 
-        [DllImport("kernel32.dll", EntryPoint = "WritePrivateProfileString")]
+        [DllImport("kernel32.dll", CharSet = CharSet.Unicode, EntryPoint = "WritePrivateProfileString")]
         private static extern bool WritePrivateProfileString(
             string lpAppName,
             string lpKeyName,
@@ -190,6 +190,7 @@ namespace Automation.EventWatcherLibrary
                                                 result = WritePrivateProfileString(section, null, null, fileName);
                                 }
                             }
+                            else if (path == "HotKey already exists. Skipping it.") continue;
                             else if (path.Trim().Length > 0)
                             {
                                 return "Unable to delete scheduled tasks.";
@@ -281,7 +282,7 @@ namespace Automation.EventWatcherLibrary
                             {
                                 // The expected command line is exe "taskpath", which splits on
                                 // quotes into three parts. For any other shape, the exe and task
-                                // path keep their values from the previous section.
+                                // path are empty, so no task is found and the section is kept.
                                 arr = strCommandLine.Split('"');
 
                                 if (arr.Length == 3)
@@ -292,6 +293,8 @@ namespace Automation.EventWatcherLibrary
                                     // in the migrated-task map.
                                     if (strTaskPath.EndsWith("\\")) strTaskPath = strTaskPath.Substring(0, strTaskPath.Length - 1);
                                 }
+                                else
+                                    strExepath = strTaskPath = string.Empty;
 
                                 // Builds type-7 data in the same layout as the INI values: type,
                                 // state and exe path, joined by NameValueSeperator.
@@ -467,10 +470,9 @@ namespace Automation.EventWatcherLibrary
                                 }
                             }
 
-                            // These guards compare Length against the index rather than index + 1.
-                            // For example, Length 3 passes the check at 436 yet has no
-                            // parameters[3], so short data throws and becomes an error message.
-                            if (!(parameters.Length < 3))
+                            // Each optional field is read only when the data is long enough to hold
+                            // it.
+                            if (!(parameters.Length < 4))
                             {
                                 // The operator text is compared case- and space-insensitively, so
                                 // "Is Less Than" maps to IsBelow. Any other text maps to IsAbove.
@@ -480,12 +482,12 @@ namespace Automation.EventWatcherLibrary
                                     performanceTrigger.Action = PerformaceActions.IsAbove;
                             }
 
-                            if (!(parameters.Length < 4))
+                            if (!(parameters.Length < 5))
                             {
                                 performanceTrigger.Value = parameters[4];
                             }
 
-                            if (!(parameters.Length < 5))
+                            if (!(parameters.Length < 6))
                             {
                                 // Only the drive letter and colon are kept. For example, "C:\data"
                                 // becomes "C:".
@@ -523,7 +525,7 @@ namespace Automation.EventWatcherLibrary
                                 }
                             }
 
-                            if (!(parameters.Length < 3))
+                            if (!(parameters.Length < 4))
                             {
                                 processTrigger.ProcessName = parameters[3];
                             }
@@ -557,12 +559,12 @@ namespace Automation.EventWatcherLibrary
                                 }
                             }
 
-                            if (!(parameters.Length < 3))
+                            if (!(parameters.Length < 4))
                             {
                                 serviceTrigger.ServiceName = parameters[3];
                             }
 
-                            if (!(parameters.Length < 4))
+                            if (!(parameters.Length < 5))
                             {
                                 serviceTrigger.DisplayName = parameters[4];
                             }
@@ -671,8 +673,9 @@ namespace Automation.EventWatcherLibrary
                             }
                             else
                             {
-                                // This exact text is matched by UpdateMigrationStatusInLog to skip
-                                // the task without failing, so the two must be changed together.
+                                // This exact text is matched by UpdateMigrationStatusInLog and
+                                // MigrateTriggerData to skip the entry without failing, so they
+                                // must be changed together.
                                 return "HotKey already exists. Skipping it.";
                             }
 
@@ -809,7 +812,7 @@ namespace Automation.EventWatcherLibrary
                         // GetMigratedTasksList builds.
                         if (exePath.StartsWith(Path.Combine(_automationDirPath, Common.EnvironmentVariables.BaseProductName)))
                         {
-                            if (exePath.EndsWith("\\")) exePath = exePath.Replace(@"\", string.Empty);
+                            if (exePath.EndsWith("\\")) exePath = exePath.Substring(0, exePath.Length - 1);
 
                             if (IsTaskInLogFile(exePath, out paramValue))
                             {
@@ -824,25 +827,25 @@ namespace Automation.EventWatcherLibrary
                                 objSchedule.Password = password;
                                 objSchedule.Description = GlobalMembers.ScheduledTaskDescription;
 
-                                // strRetVal is cleared per schedule, so only the last schedule's
-                                // error survives the loop unless an exception adds to it.
-                                strRetVal = string.Empty;
+                                // Each schedule's error is kept and added to those of the
+                                // schedules before it.
+                                string scheduleRetVal = objSchedule.UpdateTaskFileInSchedules(scheduleName, paramValue, executorPath);
 
-
-                                strRetVal += objSchedule.UpdateTaskFileInSchedules(scheduleName, paramValue, executorPath);
-
-                                if (string.IsNullOrEmpty(strRetVal))
+                                if (string.IsNullOrEmpty(scheduleRetVal))
                                 {
                                     // The flag is read after UpdateTaskFileInSchedules and reset
                                     // after each migration, so it applies to one schedule at a
                                     // time.
                                     if (GlobalMembers.IsAutomationScheduler)
                                     {
-                                        strRetVal = objMigrateToAutomationScheduler.MigrateToAutomationScheduler(scheduleName);
+                                        scheduleRetVal = objMigrateToAutomationScheduler.MigrateToAutomationScheduler(scheduleName);
 
                                         GlobalMembers.IsAutomationScheduler = false;
                                     }
                                 }
+
+                                if (!string.IsNullOrEmpty(scheduleRetVal))
+                                    strRetVal = string.IsNullOrEmpty(strRetVal) ? scheduleRetVal : strRetVal + "\r\n" + scheduleRetVal;
                             }
                         }
                     }

@@ -236,8 +236,10 @@ namespace Automation.EventWatcherLibrary.Schedules
                     {
                         Logger.Write(SchedulerModules.Scheduler, SchedulerLogTypes.Exception, new StackFrame().GetMethod().Name, ex.Message);
                         // This overwrites resultMessage with the exception text. The final summary
-                        // is then not built and this message is returned instead.
+                        // is then not built and this message is returned instead, unless a later
+                        // schedule clears it; the summary then reports the failure.
                         resultMessage = ex.Message;
+                        isMigrationSuccess = false;
                     }
                 }
 
@@ -588,7 +590,7 @@ namespace Automation.EventWatcherLibrary.Schedules
             }
             catch (Exception ex)
             {
-                var abc = Convert.ToDateTime("");
+                path = string.Empty;
             }
 
 

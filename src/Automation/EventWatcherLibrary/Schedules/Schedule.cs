@@ -75,9 +75,9 @@ namespace Automation.EventWatcherLibrary.Schedules
                 DailyMetaInfo.MonthsOfYear = string.Empty;
                 // The repeat interval is kept below the duration. Example: interval 30 with
                 // duration 20 becomes 19. With duration 0 and a positive interval, the result is
-                // -1.
+                // 0.
                 if (dailyIntervalMinutes > dailyDurationMinutes)
-                    dailyIntervalMinutes = dailyDurationMinutes - 1;
+                    dailyIntervalMinutes = Math.Max(dailyDurationMinutes - 1, 0);
                 // Repetition counts as off only when both the interval and the duration are zero.
                 // Any other pair, including the clamped ones above, turns it on.
                 DailyMetaInfo.IsRepeatOn = (dailyIntervalMinutes == 0 && dailyDurationMinutes == 0) ? false : true;
@@ -140,7 +140,7 @@ namespace Automation.EventWatcherLibrary.Schedules
                             // This is the same clamp as in the product-scheduler branch, applied
                             // again because that branch is not taken here.
                             if (dailyIntervalMinutes > dailyDurationMinutes)
-                                dailyIntervalMinutes = dailyDurationMinutes - 1;
+                                dailyIntervalMinutes = Math.Max(dailyDurationMinutes - 1, 0);
                             dailytrigger.DurationMinutes = dailyDurationMinutes;
                             dailytrigger.IntervalMinutes = dailyIntervalMinutes;
                             newschedule.Triggers.Add(dailytrigger);
@@ -202,7 +202,7 @@ namespace Automation.EventWatcherLibrary.Schedules
                 WeekMetaInfo.MonthsOfYear = string.Empty;
                 // The interval is clamped below the duration, as in the daily case.
                 if (weeklyIntervalMinutes > weeklyDurationMinutes)
-                    weeklyIntervalMinutes = weeklyDurationMinutes - 1;
+                    weeklyIntervalMinutes = Math.Max(weeklyDurationMinutes - 1, 0);
                 WeekMetaInfo.IsRepeatOn = (weeklyIntervalMinutes == 0 && weeklyDurationMinutes == 0) ? false : true;
                 WeekMetaInfo.RepeatDuration = weeklyDurationMinutes;
                 WeekMetaInfo.RepeatInterval = weeklyIntervalMinutes;
@@ -247,7 +247,7 @@ namespace Automation.EventWatcherLibrary.Schedules
                             if (weeklyHasEndDate)
                                 weekly.EndDate = weeklyEndDate;
                             if (weeklyIntervalMinutes > weeklyDurationMinutes)
-                                weeklyIntervalMinutes = weeklyDurationMinutes - 1;
+                                weeklyIntervalMinutes = Math.Max(weeklyDurationMinutes - 1, 0);
                             weekly.DurationMinutes = weeklyDurationMinutes;
                             weekly.IntervalMinutes = weeklyIntervalMinutes;
                             newschedule.Triggers.Add(weekly);
@@ -301,7 +301,7 @@ namespace Automation.EventWatcherLibrary.Schedules
                 // MonthsOfYear is stored as the enum's name text, as with WeekDays.
                 MonthMetaInfo.MonthsOfYear = monthlyMonths.ToString();
                 if (monthlyIntervalMinutes > monthlyDurationMinutes)
-                    monthlyIntervalMinutes = monthlyDurationMinutes - 1;
+                    monthlyIntervalMinutes = Math.Max(monthlyDurationMinutes - 1, 0);
                 MonthMetaInfo.IsRepeatOn = (monthlyIntervalMinutes == 0 && monthlyDurationMinutes == 0) ? false : true;
                 MonthMetaInfo.RepeatDuration = monthlyDurationMinutes;
                 MonthMetaInfo.RepeatInterval = monthlyIntervalMinutes;
@@ -346,7 +346,7 @@ namespace Automation.EventWatcherLibrary.Schedules
                             if (monthlyHasEndDate)
                                 monthly.EndDate = monthlyEndDate;
                             if (monthlyIntervalMinutes > monthlyDurationMinutes)
-                                monthlyIntervalMinutes = monthlyDurationMinutes - 1;
+                                monthlyIntervalMinutes = Math.Max(monthlyDurationMinutes - 1, 0);
                             monthly.DurationMinutes = monthlyDurationMinutes;
                             monthly.IntervalMinutes = monthlyIntervalMinutes;
                             newschedule.Triggers.Add(monthly);
@@ -399,7 +399,7 @@ namespace Automation.EventWatcherLibrary.Schedules
                 MonthDOWMetaInfo.MonthlyDayOfWeek = (short)monthlyDaysOfTheWeek1;
                 MonthDOWMetaInfo.MonthsOfYear = monthlyMonths.ToString();
                 if (monthlyIntervalMinutes > monthlyDurationMinutes)
-                    monthlyIntervalMinutes = monthlyDurationMinutes - 1;
+                    monthlyIntervalMinutes = Math.Max(monthlyDurationMinutes - 1, 0);
                 MonthDOWMetaInfo.IsRepeatOn = (monthlyIntervalMinutes == 0 && monthlyDurationMinutes == 0) ? false : true;
                 MonthDOWMetaInfo.RepeatDuration = monthlyDurationMinutes;
                 MonthDOWMetaInfo.RepeatInterval = monthlyIntervalMinutes;
@@ -443,7 +443,7 @@ namespace Automation.EventWatcherLibrary.Schedules
                             if (monthlyHasEndDate)
                                 monthlydow.EndDate = monthlyEndDate;
                             if (monthlyIntervalMinutes > monthlyDurationMinutes)
-                                monthlyIntervalMinutes = monthlyDurationMinutes - 1;
+                                monthlyIntervalMinutes = Math.Max(monthlyDurationMinutes - 1, 0);
                             monthlydow.DurationMinutes = monthlyDurationMinutes;
                             monthlydow.IntervalMinutes = monthlyIntervalMinutes;
                             newschedule.Triggers.Add(monthlydow);
@@ -498,7 +498,7 @@ namespace Automation.EventWatcherLibrary.Schedules
                 runonceMetaInfo.MonthsOfYear = string.Empty;
                 // The interval is clamped below the duration, as in the daily case.
                 if (runonceIntervalMinutes > runonceDurationMinutes)
-                    runonceIntervalMinutes = runonceDurationMinutes - 1;
+                    runonceIntervalMinutes = Math.Max(runonceDurationMinutes - 1, 0);
                 runonceMetaInfo.IsRepeatOn = (runonceIntervalMinutes == 0 && runonceDurationMinutes == 0) ? false : true;
                 runonceMetaInfo.RepeatDuration = runonceDurationMinutes;
                 runonceMetaInfo.RepeatInterval = runonceIntervalMinutes;
@@ -543,7 +543,7 @@ namespace Automation.EventWatcherLibrary.Schedules
                             if (runonceHasEndDate)
                                 runonce.EndDate = runonceEndDate;
                             if (runonceIntervalMinutes > runonceDurationMinutes)
-                                runonceIntervalMinutes = runonceDurationMinutes - 1;
+                                runonceIntervalMinutes = Math.Max(runonceDurationMinutes - 1, 0);
                             runonce.DurationMinutes = runonceDurationMinutes;
                             runonce.IntervalMinutes = runonceIntervalMinutes;
                             newschedule.Triggers.Add(runonce);
@@ -629,7 +629,7 @@ namespace Automation.EventWatcherLibrary.Schedules
                             if (idleHasEndDate)
                                 idleTrigger.EndDate = idleEndDate;
                             if (idleIntervalMinutes > idleDurationMinutes)
-                                idleIntervalMinutes = idleDurationMinutes - 1;
+                                idleIntervalMinutes = Math.Max(idleDurationMinutes - 1, 0);
                             idleTrigger.DurationMinutes = idleDurationMinutes;
                             idleTrigger.IntervalMinutes = idleIntervalMinutes;
                             newschedule.Triggers.Add(idleTrigger);
@@ -708,7 +708,7 @@ namespace Automation.EventWatcherLibrary.Schedules
                             if (HasEndDate)
                                 LogOnTrigger.EndDate = EndDate;
                             if (IntervalMinutes > DurationMinutes)
-                                IntervalMinutes = DurationMinutes - 1;
+                                IntervalMinutes = Math.Max(DurationMinutes - 1, 0);
                             LogOnTrigger.DurationMinutes = DurationMinutes;
                             LogOnTrigger.IntervalMinutes = IntervalMinutes;
                             newschedule.Triggers.Add(LogOnTrigger);

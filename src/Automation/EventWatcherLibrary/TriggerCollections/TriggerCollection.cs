@@ -43,6 +43,11 @@ namespace Automation.EventWatcherLibrary.TriggerCollections
                 if (index < Count)
                 {
                     Trigger oldValue = (Trigger)codeCollection[index];
+                    // The new trigger takes the old one's place in the task too.
+                    ITaskTrigger iTrigger;
+                    taskDefinition.GetTrigger(Convert.ToUInt16(index), out iTrigger);
+                    oldValue.Unbind();
+                    ((Trigger)value).Bind(iTrigger);
                     codeCollection[index] = value;
                 }
                 else
