@@ -16,8 +16,8 @@ namespace Automation.EventWatcherLibrary
     /// </summary>
     public class GlobalMembers
     {
-        internal const int ReservedCodeOne = 0xe0;
-        internal const int ReservedCodeTwo = 0xe8;
+        internal const int NameValueSeparatorCode = 0xe0;
+        internal const int ParameterSeparatorCode = 0xe8;
         internal const string InvalidSecurityInfoMessage = "Invalid security info provided!";
 
         public static string MainAppExeName = "";
@@ -175,13 +175,13 @@ namespace Automation.EventWatcherLibrary
 
                 if (!File.Exists(ErrorLogFilePath))
                 {
-                    var fs1 = File.Create(ErrorLogFilePath);
-                    fs1.Close();
+                    var logFile = File.Create(ErrorLogFilePath);
+                    logFile.Close();
                 }
 
-                var w1 = File.AppendText(ErrorLogFilePath);
-                w1.WriteLine(string.Format("{0} - {1} - {2}", DateTime.Now.ToString(), strErrorGenMethodName, strErrorMessage));
-                w1.Close();
+                var writer = File.AppendText(ErrorLogFilePath);
+                writer.WriteLine(string.Format("{0} - {1} - {2}", DateTime.Now.ToString(), strErrorGenMethodName, strErrorMessage));
+                writer.Close();
             }
             catch (Exception ex)
             {
@@ -191,7 +191,7 @@ namespace Automation.EventWatcherLibrary
 
         /// <summary>
         /// Reads a section and entry into a buffer of 8193 chars. Each '\0' ends the current item,
-        /// and a second '\0' in a row adds an empty item and stops the loop. An empty result (i1 =
+        /// and a second '\0' in a row adds an empty item and stops the loop. An empty result (length
         /// 0) yields a list holding one empty string.
         /// </summary>
         internal static List<string> ReadKeyNames(string sSection, string sEntry, string sFileName)
@@ -205,11 +205,11 @@ namespace Automation.EventWatcherLibrary
             strbld = new System.Text.StringBuilder();
             intCount = 0;
             strList = new List<string>();
-            int i1 = GetPrivateProfileString(sSection, sEntry, "", sRetVal, sRetVal.Length, sFileName);
+            int length = GetPrivateProfileString(sSection, sEntry, "", sRetVal, sRetVal.Length, sFileName);
             int inti = 0;
-            // The bound is inclusive, so the terminator at index i1 is read and the last item is
+            // The bound is inclusive, so the terminator at index length is read and the last item is
             // added.
-            while (inti <= i1)
+            while (inti <= length)
             {
                 if (!sRetVal[inti].Equals('\0'))
                 {

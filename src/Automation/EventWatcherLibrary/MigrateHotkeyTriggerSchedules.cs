@@ -40,8 +40,8 @@ namespace Automation.EventWatcherLibrary
         {
             _automationDirPath = automationDirPath;
             _schedulerDirPath = schedulerDirPath;
-            NameValueSeperator = GlobalMembers.ReservedCodeOne;
-            parameterSeperator = GlobalMembers.ReservedCodeTwo;
+            NameValueSeperator = GlobalMembers.NameValueSeparatorCode;
+            parameterSeperator = GlobalMembers.ParameterSeparatorCode;
             // {0} is the hotkey, {1} the legacy task path and {2} the task that already has it.
             confirmationMsg = "The hotkey '{0}' of '{1}' is already assigned to '{2}'. Do you want to assign it to the migrated task instead?";
         }
@@ -102,8 +102,6 @@ namespace Automation.EventWatcherLibrary
             _triggerCollection = new TriggerCollection();
 
             strRetVal = MigrateTriggerData(Path.Combine(Configurations.Common.TaskConfigurationFiles, Configurations.Common.TaskMetaDataFileName));
-
-            var prodType = Common.Routines.GetProductType();
 
             strRetVal += MigrateTriggerData(Path.Combine(Configurations.Common.TaskConfigurationFiles, Configurations.Common.TaskHotKeyMetaDataFileName));
 
@@ -698,7 +696,7 @@ namespace Automation.EventWatcherLibrary
             // GetPrivateProfileString fills this buffer with NUL-separated names ending in a
             // double NUL. With 8193 chars, longer listings are cut off and the last name may come
             // back partial.
-            char[] szInitFile = new char[8193];
+            char[] buffer = new char[8193];
             StringBuilder strBuild = new StringBuilder();
             int nullCount = 0;
             List<string> Values = new List<string>();
@@ -706,17 +704,17 @@ namespace Automation.EventWatcherLibrary
             // An empty section or key is passed as null, which asks Windows for all section names
             // or all keys of a section. Only a non-empty pair returns a single value. The empty
             // default means a missing entry reads as one empty string.
-            uint length = GetPrivateProfileData(section == string.Empty ? null : section, key == string.Empty ? null : key, String.Empty, szInitFile, (uint)szInitFile.Length, iniFile);
+            uint length = GetPrivateProfileData(section == string.Empty ? null : section, key == string.Empty ? null : key, String.Empty, buffer, (uint)buffer.Length, iniFile);
 
             // The loop runs to length inclusive so the NUL that ends the last entry is seen. Each
             // NUL emits the text built so far. A second NUL in a row stops the loop, so an empty
             // result gives a list of one empty string rather than an empty list.
             for (uint i = 0; i <= length; i++)
             {
-                if (szInitFile[i] != char.MinValue)
+                if (buffer[i] != char.MinValue)
                 {
                     nullCount = 0;
-                    strBuild.Append(szInitFile[i]);
+                    strBuild.Append(buffer[i]);
                     continue;
                 }
                 Values.Add(strBuild.ToString());
@@ -735,7 +733,7 @@ namespace Automation.EventWatcherLibrary
         /// </summary>
         internal StringCollection ReadStringEntries(string section, string key, string iniFile)
         {
-            char[] szInitFile = new char[8193];
+            char[] buffer = new char[8193];
             System.Text.StringBuilder sbData = new System.Text.StringBuilder();
             int numSet = 0;
             string temp = "";
@@ -743,16 +741,16 @@ namespace Automation.EventWatcherLibrary
 
             // Null section or key selects the listing mode, as in ReadSectionNames. The result for
             // a single key is one value followed by its terminator.
-            uint length = GetPrivateProfileData(section == string.Empty ? null : section, key == string.Empty ? null : key, String.Empty, szInitFile, (uint)szInitFile.Length, iniFile);
+            uint length = GetPrivateProfileData(section == string.Empty ? null : section, key == string.Empty ? null : key, String.Empty, buffer, (uint)buffer.Length, iniFile);
 
             // The inclusive bound reaches the terminating NUL so the final entry is added. Two
             // NULs in a row end the listing.
             for (uint i = 0; i <= length; i++)
             {
-                if (szInitFile[i] != char.MinValue)
+                if (buffer[i] != char.MinValue)
                 {
                     numSet = 0;
-                    sbData.Append(szInitFile[i]);
+                    sbData.Append(buffer[i]);
                     continue;
                 }
                 strCollSection.Add(sbData.ToString());

@@ -95,7 +95,7 @@ namespace Automation.EventWatcherLibrary.Schedules
             var resultMessage = string.Empty;
             // Checked once up front. Without admin rights, logon and startup schedules and
             // deployed tasks are skipped, and the final message asks for a rerun as administrator.
-            var isAutomationIatSame = HasAdminRights();
+            var hasAdminRights = HasAdminRights();
             var isMigrationSuccess = true;
 
             try
@@ -170,7 +170,7 @@ namespace Automation.EventWatcherLibrary.Schedules
                                 // Without admin rights, logon and startup triggers and deployed
                                 // tasks cannot be registered, so they are skipped before
                                 // AddSchedule is even tried.
-                                if (!isAutomationIatSame)
+                                if (!hasAdminRights)
                                 {
                                     var schType = sched.Type;
                                     if (schType == TaskStructure.ScheduleInfo.SchType.System)
@@ -267,7 +267,7 @@ namespace Automation.EventWatcherLibrary.Schedules
                                          "Please Check the log file to view the details.";
                 }
 
-                if (!isAutomationIatSame)
+                if (!hasAdminRights)
                 {
                     resultMessage = resultMessage + Environment.NewLine + Environment.NewLine
                                       + "The above 'Failed' files cannot be migrated unless Work Orchestrator is installed with Administrator rights.";
@@ -375,7 +375,6 @@ namespace Automation.EventWatcherLibrary.Schedules
                             case TaskStructure.ScheduleInfo.DateTimeSchType.MonthlyDOW:
                                 resultMessage = schedule.AddMonthlyDOWSchedule(name, argument, hour, minute,
                                                                                    (DaysOfTheWeek)
-                                                                                    (short)
                                                                                    sched.DateTimeScheduleInfo.
                                                                                           MonthlyDayOfWeek,
                                                                                    (WhichWeek)
@@ -516,19 +515,19 @@ namespace Automation.EventWatcherLibrary.Schedules
 
                 var rk = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(LOCAL_MACHINE_UAC_KEY, false);
 
-                var TaskSchedulerExists = false;
+                var isUacEnabled = false;
 
                 try
                 {
                     // If rk or the value is null, this throws and is treated as having rights.
-                    TaskSchedulerExists = rk.GetValue("EnableLUA").Equals(1);
+                    isUacEnabled = rk.GetValue("EnableLUA").Equals(1);
                 }
                 catch
                 {
                     return true;
                 }
 
-                if (TaskSchedulerExists)
+                if (isUacEnabled)
                 {
                     //used to check if current user is Admin
                     System.Security.Principal.WindowsPrincipal principal =
@@ -559,23 +558,23 @@ namespace Automation.EventWatcherLibrary.Schedules
         {
             var path = string.Empty;
 
-            var r1 = @"SOFTWARE\";
-            var r2 = @"Microsoft\Windows\CurrentVersion\Uninstall\";
+            var softwareKeyPath = @"SOFTWARE\";
+            var uninstallKeyPath = @"Microsoft\Windows\CurrentVersion\Uninstall\";
 
             try
             {
                 // These two key names pick between the two installers. The default, true, selects
                 // the first.
-                if (isGetClientPath) r2 = r2 + "Setup_TeldeBex_is1";
-                else r2 = r2 + "TaldeRen_is1";
+                if (isGetClientPath) uninstallKeyPath = uninstallKeyPath + "Setup_TeldeBex_is1";
+                else uninstallKeyPath = uninstallKeyPath + "TaldeRen_is1";
 
 
-                var loc = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(r1 + r2);
+                var loc = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(softwareKeyPath + uninstallKeyPath);
 
                 if (loc == null)
                 {
-                    r1 = r1 + @"Wow6432Node\";
-                    loc = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(r1 + r2);
+                    softwareKeyPath = softwareKeyPath + @"Wow6432Node\";
+                    loc = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(softwareKeyPath + uninstallKeyPath);
                 }
 
                 if (loc != null)

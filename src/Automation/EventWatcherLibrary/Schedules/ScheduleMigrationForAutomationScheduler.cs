@@ -107,7 +107,6 @@ namespace Automation.EventWatcherLibrary.Schedules
         /// </summary>
         public List<TaskStructure.ScheduleInfo> GetSchedulesFromWindowsScheduler(out string errMsg, string scheduleName = null)
         {
-            int iCount = 0;
             DateTime expTime = new DateTime();
 
             DateTime minTime = DateTime.MinValue;
@@ -123,7 +122,7 @@ namespace Automation.EventWatcherLibrary.Schedules
 
             errMsg = string.Empty;
             string[] schedules = null;
-            string schedule_;
+            string scheduleData;
             string[] ScheduleValues;
             string[] triggerValues;
 
@@ -154,13 +153,13 @@ namespace Automation.EventWatcherLibrary.Schedules
                     {
                         try
                         {
-                            schedule_ = schedule.GetScheduleData(schname);
+                            scheduleData = schedule.GetScheduleData(schname);
 
                             // Fields used below: 1 status, 2 start date and time, 4 and 5
                             // application and parameters, 6 end-date state, 7 end date, 8 repeat
                             // duration, 9 repeat interval. Records with fewer than ten fields are
                             // skipped.
-                            ScheduleValues = schedule_.Split('|');
+                            ScheduleValues = scheduleData.Split('|');
 
                             if (ScheduleValues.Length < 10) continue;
                             ScheduleValues[5] = ScheduleValues[5].Replace(Constants.APARAM_SCHNAME, string.Empty);
@@ -365,8 +364,6 @@ namespace Automation.EventWatcherLibrary.Schedules
                             }
 
                             listSchedule.Add(info);
-
-                            iCount++;
                         }
                         catch (Exception ex)
                         {
