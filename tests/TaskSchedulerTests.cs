@@ -48,7 +48,7 @@ namespace Automation.EventWatcher.Tests
         {
             string name = NewName();
             TaskSchedulerWrapper scheduler = new TaskSchedulerWrapper();
-            RegisteredTask task = scheduler.GetTask(name);
+            RegisteredTask task = scheduler.CreateTask(name);
             task.SetApplicationToRun("\"/opt/app/runner.exe\"");
             task.SetApplicationArgument("\"/tasks/a.tsk /Execute\"");
             task.SetTaskDescription("nightly");
@@ -59,7 +59,7 @@ namespace Automation.EventWatcher.Tests
                 RegisteredTask found = new ScheduleRegistry().GetTasks().FindByName(name);
                 Assert.Equal(new[] { "\"/opt/app/runner.exe\"", "\"/tasks/a.tsk /Execute\"", "nightly" },
                     new[] { found.GetApplicationToRun(), found.GetApplicationArgument(), found.GetDescription() });
-                Assert.Throws<ArgumentException>(() => scheduler.GetTask(name));
+                Assert.Throws<ArgumentException>(() => scheduler.CreateTask(name));
             }
             finally
             {
@@ -78,7 +78,7 @@ namespace Automation.EventWatcher.Tests
             string[] names = Enumerable.Range(0, 23).Select(i => NewName()).ToArray();
             foreach (string name in names)
             {
-                scheduler.GetTask(name).Save();
+                scheduler.CreateTask(name).Save();
             }
             try
             {

@@ -125,7 +125,7 @@ namespace ScheduleMapping
                 info.Name = definition.Name;
                 info.Author = Automation.Common.Routines.GetProductTitle();
                 info.Description = definition.Description;
-                Automation.Common.Routines.ProductTypes schType = Automation.Common.Routines.GetProductType();
+                Automation.Common.Routines.ProductTypes productType = Automation.Common.Routines.GetProductType();
                 // Deployment is matched by description ignoring case; a null description is no
                 // deployment.
                 if ((definition.Description ?? string.Empty).ToLower().Equals(Automation.EventWatcherLibrary.GlobalMembers.DeployedTaskDescription.ToLower()))
@@ -133,10 +133,10 @@ namespace ScheduleMapping
                     info.Source = TaskStructure.ScheduleInfo.SchSource.Deployment;
                 }
                 else
-                    if ((schType == Automation.Common.Routines.ProductTypes.ContentDirector)
-                    || (schType == Automation.Common.Routines.ProductTypes.AutomationDirector)
-                    || (schType == Automation.Common.Routines.ProductTypes.AutomationAgent)
-                    || (schType == Automation.Common.Routines.ProductTypes.AddAgent))
+                    if ((productType == Automation.Common.Routines.ProductTypes.ContentDirector)
+                    || (productType == Automation.Common.Routines.ProductTypes.AutomationDirector)
+                    || (productType == Automation.Common.Routines.ProductTypes.AutomationAgent)
+                    || (productType == Automation.Common.Routines.ProductTypes.AddAgent))
                 {
                     info.Source = TaskStructure.ScheduleInfo.SchSource.Content;
                 }

@@ -21,12 +21,12 @@ namespace TaskSchedulerInterop
         internal static Guid _CLSID_Task = Marshal.GenerateGuidForType(typeof(CTask));
         internal static Guid taskInterfaceGuid = Marshal.GenerateGuidForType(typeof(ITaskDefinitionCom));
 
-        public TaskSchedulerWrapper(string domain)
+        public TaskSchedulerWrapper(string computerName)
         {
             iTaskScheduler = null;
             CTaskScheduler cTaskScheduler = new CTaskScheduler();
             iTaskScheduler = (ITaskSchedulerCom)cTaskScheduler;
-            iTaskScheduler.SetTargetComputer(domain);
+            iTaskScheduler.SetTargetComputer(computerName);
         }
 
         public TaskSchedulerWrapper()
@@ -63,7 +63,7 @@ namespace TaskSchedulerInterop
         /// </summary>
         public string[] GetTaskNames()
         {
-            string[] pwszFoundComputers = null;
+            string[] pwszTaskNames = null;
             int i = 0;
             IStringEnumerator pEnumWorkItems = null;
 
@@ -73,20 +73,20 @@ namespace TaskSchedulerInterop
 
             while (pEnumWorkItems.Next(10, ref rgpwszNames, ref cFetch) >= 0 & cFetch != 0)
             {
-                pwszFoundComputers = pwszArrayAppend(pwszFoundComputers, cFetch);
+                pwszTaskNames = pwszArrayAppend(pwszTaskNames, cFetch);
                 while (cFetch != 0)
                 {
                     cFetch--;
                     IntPtr pwszName = Marshal.ReadIntPtr(rgpwszNames, Convert.ToInt32(cFetch * IntPtr.Size));
                     i++;
-                    pwszFoundComputers[i - 1] = Marshal.PtrToStringUni(pwszName);
+                    pwszTaskNames[i - 1] = Marshal.PtrToStringUni(pwszName);
                     Marshal.FreeCoTaskMem(pwszName);
                 }
 
                 Marshal.FreeCoTaskMem(rgpwszNames);
             }
 
-            return pwszFoundComputers;
+            return pwszTaskNames;
         }
 
         /// <summary>
@@ -94,7 +94,7 @@ namespace TaskSchedulerInterop
         /// this name already exists, after closing the found task, and returns null if creation
         /// fails.
         /// </summary>
-        public RegisteredTask GetTask(string taskName)
+        public RegisteredTask CreateTask(string taskName)
         {
             RegisteredTask existingTask = FindTask(taskName);
             if (existingTask != null)

@@ -93,20 +93,20 @@ namespace Automation.EventWatcherLibrary.Schedules
         /// A null array gives 0, and duplicate days collapse into one bit. A day outside 1-31
         /// throws ArgumentException.
         /// </summary>
-        private static int IntArrayToBitArray(int[] num)
+        private static int IntArrayToBitArray(int[] days)
         {
-            if (num != null)
+            if (days != null)
             {
                 int bitrep = 0;
-                foreach (int bit in num)
+                foreach (int day in days)
                 {
-                    if (bit < 1 || bit > 31)
+                    if (day < 1 || day > 31)
                     {
                         throw new ArgumentException("Specified day of Month not in range (1 - 31).");
                     }
-                    // Subtraction binds tighter than the shift, so this is 1 << (bit - 1). Day 31
+                    // Subtraction binds tighter than the shift, so this is 1 << (day - 1). Day 31
                     // gives 1 << 30, which stays clear of the sign bit.
-                    bitrep = bitrep | 1 << bit - 1;
+                    bitrep = bitrep | 1 << day - 1;
                 }
                 return bitrep;
             }

@@ -115,9 +115,9 @@ namespace Automation.EventWatcherLibrary.Schedules
                     RegisteredTask newschedule = null;
                     try
                     {
-                        // When GetTask returns null, nothing is set and the loop breaks, so the
+                        // When CreateTask returns null, nothing is set and the loop breaks, so the
                         // caller gets ScheduleNotCreated rather than an exception.
-                        newschedule = tsClass.GetTask(dailyTaskName);
+                        newschedule = tsClass.CreateTask(dailyTaskName);
 
                         if (newschedule != null)
                         {
@@ -145,7 +145,7 @@ namespace Automation.EventWatcherLibrary.Schedules
                             dailytrigger.IntervalMinutes = dailyIntervalMinutes;
                             newschedule.Triggers.Add(dailytrigger);
                             // Nothing reaches the task store until Save. An exception before this
-                            // line leaves only what GetTask itself created.
+                            // line leaves only what CreateTask itself created.
                             newschedule.Save();//commit 
                             return "";
                         }
@@ -228,7 +228,7 @@ namespace Automation.EventWatcherLibrary.Schedules
                     RegisteredTask newschedule = null;
                     try
                     {
-                        newschedule = tsClass.GetTask(weeklyTaskName);
+                        newschedule = tsClass.CreateTask(weeklyTaskName);
 
                         if (newschedule != null)
                         {
@@ -326,7 +326,7 @@ namespace Automation.EventWatcherLibrary.Schedules
                     RegisteredTask newschedule = null;
                     try
                     {
-                        newschedule = tsClass.GetTask(monthlyTaskName);
+                        newschedule = tsClass.CreateTask(monthlyTaskName);
 
                         if (newschedule != null)
                         {
@@ -340,8 +340,8 @@ namespace Automation.EventWatcherLibrary.Schedules
                             newschedule.SetTaskProductName(Automation.Common.Routines.GetProductTitle());
                             // MonthlyTrigger takes an array of days, and this method always
                             // supplies exactly one.
-                            int[] ints = new int[] { monthlyDaysOfMonth };
-                            MonthlyTrigger monthly = new MonthlyTrigger(monthlyStartHour, monthlyStartMinute, ints, monthlyMonths);
+                            int[] daysOfMonth = new int[] { monthlyDaysOfMonth };
+                            MonthlyTrigger monthly = new MonthlyTrigger(monthlyStartHour, monthlyStartMinute, daysOfMonth, monthlyMonths);
                             monthly.BeginDate = monthlyBeginDate;
                             if (monthlyHasEndDate)
                                 monthly.EndDate = monthlyEndDate;
@@ -424,7 +424,7 @@ namespace Automation.EventWatcherLibrary.Schedules
                     RegisteredTask newschedule = null;
                     try
                     {
-                        newschedule = tsClass.GetTask(monthlyTaskName);
+                        newschedule = tsClass.CreateTask(monthlyTaskName);
 
                         if (newschedule != null)
                         {
@@ -523,7 +523,7 @@ namespace Automation.EventWatcherLibrary.Schedules
                     RegisteredTask newschedule = null;
                     try
                     {
-                        newschedule = tsClass.GetTask(runonceTaskName);
+                        newschedule = tsClass.CreateTask(runonceTaskName);
 
                         if (newschedule != null)
                         {
@@ -609,7 +609,7 @@ namespace Automation.EventWatcherLibrary.Schedules
                     RegisteredTask newschedule = null;
                     try
                     {
-                        newschedule = tsClass.GetTask(idleTaskName);
+                        newschedule = tsClass.CreateTask(idleTaskName);
 
                         if (newschedule != null)
                         {
@@ -692,7 +692,7 @@ namespace Automation.EventWatcherLibrary.Schedules
                     RegisteredTask newschedule = null;
                     try
                     {
-                        newschedule = tsClass.GetTask(TaskName);
+                        newschedule = tsClass.CreateTask(TaskName);
 
                         if (newschedule != null)
                         {
@@ -771,7 +771,7 @@ namespace Automation.EventWatcherLibrary.Schedules
                     RegisteredTask newschedule = null;
                     try
                     {
-                        newschedule = tsClass.GetTask(TaskName);
+                        newschedule = tsClass.CreateTask(TaskName);
 
                         if (newschedule != null)
                         {
@@ -930,7 +930,7 @@ namespace Automation.EventWatcherLibrary.Schedules
                     if (AllTasks == null) return null;
                     ScheduleRegistry TS = new ScheduleRegistry();
                     int I = 0;
-                    string[] lstrTaskFiles = null;
+                    string[] lstrScheduleNames = null;
                     int P = 0;
                     // The file path is turned into the same quoted argument that the Add methods
                     // store, so the comparison below matches what was saved.
@@ -960,13 +960,13 @@ namespace Automation.EventWatcherLibrary.Schedules
                             {
                                 // The array grows by one for each match. It stays null if there
                                 // are no matches.
-                                Array.Resize(ref lstrTaskFiles, P + 1);
-                                lstrTaskFiles[P] = TS.GetTasks().FindByName(AllTasks[I]).GetName();
+                                Array.Resize(ref lstrScheduleNames, P + 1);
+                                lstrScheduleNames[P] = TS.GetTasks().FindByName(AllTasks[I]).GetName();
                                 P = P + 1;
                             }
                         }
                     }
-                    return lstrTaskFiles;
+                    return lstrScheduleNames;
                 }
             }
             catch (Exception ex)
@@ -1331,13 +1331,11 @@ namespace Automation.EventWatcherLibrary.Schedules
                 }
                 else
                 {
-                    string scheduleTaskname = "";
                     string scheduleTaskpath = "";
                     ScheduleRegistry TS = new ScheduleRegistry();
                     RegisteredTask TSDT = TS.GetTasks().FindByName(lScheduleName);
                     if (TSDT != null)
                     {
-                        scheduleTaskname = TSDT.GetName();
                         scheduleTaskpath = TSDT.GetApplicationArgument();
                         // A task with no triggers throws on Triggers[0]. The exception is caught
                         // and the method returns null.
@@ -1420,15 +1418,13 @@ namespace Automation.EventWatcherLibrary.Schedules
                 {
                     TaskSchedulerWrapper TS = new TaskSchedulerWrapper();
                     RegisteredTask tdata = null;
-                    string fixScheduleTask = "";
                     string[] scheduleTasks = TS.GetTaskNames();
                     foreach (string taskname in scheduleTasks)
                     {
                         try
                         {
                             if (string.IsNullOrEmpty(taskname)) continue;
-                            fixScheduleTask = taskname;
-                            tdata = TS.FindTask(fixScheduleTask);
+                            tdata = TS.FindTask(taskname);
                             if (tdata == null) continue;
                             // The old path must be followed directly by a quote or by a run flag's
                             // " /". This stops an old path that is a prefix of a longer one from
@@ -1558,11 +1554,11 @@ namespace Automation.EventWatcherLibrary.Schedules
         {
             try
             {
-                string vstrLocal1 = "";
+                string vstrApplicationFolder = "";
                 int iPos = 0;
 
-                vstrLocal1 = vstrApplicationpath + @"\";
-                vstrtempStr = vstrtempStr.Replace(vstrLocal1, "");
+                vstrApplicationFolder = vstrApplicationpath + @"\";
+                vstrtempStr = vstrtempStr.Replace(vstrApplicationFolder, "");
                 iPos = vstrtempStr.IndexOf(@"\");
                 vstrtempStr = vstrtempStr.Substring(iPos);
 
