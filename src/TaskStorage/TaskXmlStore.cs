@@ -23,7 +23,7 @@ namespace TaskStorage
         /// Returns the new entry's Id on success, "0" when elements is null, or the exception
         /// message on failure, so callers must tell an Id from an error text.
         /// </summary>
-        internal static string SaveTaskNode(ServiceType serviceType, string action, List<Element> elements)
+        internal static string SaveTaskNode(ServiceType serviceType, string triggerType, List<Element> elements)
         {
             try
             {
@@ -51,12 +51,12 @@ namespace TaskStorage
                 XmlAttribute idAttribute = doc.CreateAttribute("Id");
                 // The Id is computed from the loaded document, so for a new file with no root it
                 // comes back as "1" or "0" rather than from existing entries.
-                string val = GetNextId(doc);
-                idAttribute.Value = val;
+                string newId = GetNextId(doc);
+                idAttribute.Value = newId;
                 taskNode.Attributes.Append(idAttribute);
 
                 XmlAttribute taskAttr = doc.CreateAttribute("Type");
-                taskAttr.Value = action;
+                taskAttr.Value = triggerType;
                 taskNode.Attributes.Append(taskAttr);
 
                 foreach (Element elem in elements)
@@ -80,7 +80,7 @@ namespace TaskStorage
                     doc.InsertBefore(xmldecl, doc.DocumentElement);
                 }
                 doc.Save(GlobalMembers.TriggerFilePath);
-                return val;
+                return newId;
             }
             catch (Exception ex)
             {
@@ -198,10 +198,10 @@ namespace TaskStorage
 
                 // Saves only when a matching entry was found; a missing Id still returns an empty
                 // string as success.
-                XmlNode returnNode = parentXML.SelectSingleNode("//" + serviceType.ToString() + "[@Id='" + taskId + "']");
-                if (returnNode != null)
+                XmlNode taskNode = parentXML.SelectSingleNode("//" + serviceType.ToString() + "[@Id='" + taskId + "']");
+                if (taskNode != null)
                 {
-                    doc.DocumentElement.RemoveChild(returnNode);
+                    doc.DocumentElement.RemoveChild(taskNode);
                     doc.Save(GlobalMembers.TriggerFilePath);
                 }
                 return string.Empty;
@@ -222,19 +222,19 @@ namespace TaskStorage
         /// Enabled is only written on entries that already have an Enabled child; Ids with no
         /// match are skipped without error.
         /// </summary>
-        internal static string SetNodeValues(string[] tasksPaths, bool enabled)
+        internal static string SetNodeValues(string[] triggerIds, bool enabled)
         {
             try
             {
                 XmlDocument doc = new XmlDocument();
                 doc.XmlResolver = null;
                 doc.Load(GlobalMembers.TriggerFilePath);
-                for (int c = 0; c < tasksPaths.Length; c++)
+                for (int c = 0; c < triggerIds.Length; c++)
                 {
-                    XmlNode returnNode = doc.DocumentElement.SelectSingleNode("//Trigger[@Id='" + tasksPaths[c] + "']");
+                    XmlNode taskNode = doc.DocumentElement.SelectSingleNode("//Trigger[@Id='" + triggerIds[c] + "']");
                     // Stores the text "True" or "False" from bool.ToString().
-                    if (returnNode != null && returnNode["Enabled"] != null)
-                        returnNode["Enabled"].InnerText = (enabled).ToString();
+                    if (taskNode != null && taskNode["Enabled"] != null)
+                        taskNode["Enabled"].InnerText = (enabled).ToString();
                 }
                 doc.Save(GlobalMembers.TriggerFilePath);
                 return string.Empty;
@@ -255,7 +255,7 @@ namespace TaskStorage
         /// Returns null when watching is off, when the file is missing or on error, so callers must
         /// check for null as well as an empty list.
         /// </summary>
-        internal static XmlNodeList SelectTaskNodes(string elements)
+        internal static XmlNodeList SelectTaskNodes(string xpath)
         {
             try
             {
@@ -267,8 +267,7 @@ namespace TaskStorage
                 XmlDocument doc = new XmlDocument();
                 doc.XmlResolver = null;
                 doc.Load(GlobalMembers.TriggerFilePath);
-                XmlNodeList rootNodes = doc.DocumentElement.SelectNodes(elements);
-                return rootNodes;
+                return doc.DocumentElement.SelectNodes(xpath);
             }
             catch (Exception ex)
             {

@@ -13,14 +13,14 @@ namespace Automation.EventWatcherLibrary.TriggerCollections
         internal TriggerCollection(ITaskDefinitionCom iTask)
         {
             taskDefinition = iTask;
-            codeCollection = new ArrayList();
+            triggerList = new ArrayList();
             ushort count;
             iTask.GetTriggerCount(out count);
             for (ushort index = 0; index < count; index++)
             {
                 ITaskTrigger iTrigger;
                 iTask.GetTrigger(index, out iTrigger);
-                codeCollection.Add(Trigger.CreateTrigger(iTrigger));
+                triggerList.Add(Trigger.CreateTrigger(iTrigger));
             }
         }
 
@@ -39,11 +39,11 @@ namespace Automation.EventWatcherLibrary.TriggerCollections
             Add(trigger);
             for (int position = Count - 1; position >= index; position--)
             {
-                Trigger moved = position == index ? trigger : (Trigger)codeCollection[position - 1];
+                Trigger moved = position == index ? trigger : (Trigger)triggerList[position - 1];
                 ITaskTrigger iTrigger;
                 taskDefinition.GetTrigger(Convert.ToUInt16(position), out iTrigger);
                 moved.Bind(iTrigger);
-                codeCollection[position] = moved;
+                triggerList[position] = moved;
             }
         }
     }

@@ -31,7 +31,7 @@ namespace Automation.EventWatcherLibrary.TriggerCollections
             {
                 if (index < Count)
                 {
-                    return (Trigger)codeCollection[index];
+                    return (Trigger)triggerList[index];
                 }
                 else
                 {
@@ -42,13 +42,13 @@ namespace Automation.EventWatcherLibrary.TriggerCollections
             {
                 if (index < Count)
                 {
-                    Trigger oldValue = (Trigger)codeCollection[index];
+                    Trigger oldValue = (Trigger)triggerList[index];
                     // The new trigger takes the old one's place in the task too.
                     ITaskTrigger iTrigger;
                     taskDefinition.GetTrigger(Convert.ToUInt16(index), out iTrigger);
                     oldValue.Unbind();
                     ((Trigger)value).Bind(iTrigger);
-                    codeCollection[index] = value;
+                    triggerList[index] = value;
                 }
                 else
                 {
@@ -76,8 +76,8 @@ namespace Automation.EventWatcherLibrary.TriggerCollections
             // both sides shift together and stay aligned.
             if (index < Count)
             {
-                ((Trigger)codeCollection[index]).Unbind();
-                codeCollection.RemoveAt(index);
+                ((Trigger)triggerList[index]).Unbind();
+                triggerList.RemoveAt(index);
                 taskDefinition.DeleteTrigger(Convert.ToUInt16(index));
             }
             else
@@ -182,15 +182,15 @@ namespace Automation.EventWatcherLibrary.TriggerCollections
                 throw new ArgumentException(App.Licensing.StringTable.StringLookup.GetString(12268));
             }
             ITaskTrigger iTrigger = null;
-            ushort returnCode = 0;
-            taskDefinition.CreateTrigger(ref returnCode, ref iTrigger);
+            ushort newTriggerIndex = 0;
+            taskDefinition.CreateTrigger(ref newTriggerIndex, ref iTrigger);
             value.Bind(iTrigger);
-            int index = codeCollection.Add(value);
-            if (index != Convert.ToInt32(returnCode))
+            int index = triggerList.Add(value);
+            if (index != Convert.ToInt32(newTriggerIndex))
             {
                 throw new System.ApplicationException(App.Licensing.StringTable.StringLookup.GetString(12378));
             }
-            return Convert.ToInt32(returnCode);
+            return Convert.ToInt32(newTriggerIndex);
         }
         int IList.Add(object value)
         {
@@ -211,20 +211,20 @@ namespace Automation.EventWatcherLibrary.TriggerCollections
         /// </summary>
         public void CopyTo(Array array, int index)
         {
-            if (codeCollection.Count > array.Length - index)
+            if (triggerList.Count > array.Length - index)
             {
                 throw new ArgumentException(App.Licensing.StringTable.StringLookup.GetString(12416));
             }
-            for (int i = 0; i < codeCollection.Count; i++)
+            for (int i = 0; i < triggerList.Count; i++)
             {
-                Trigger codeObject = (Trigger)codeCollection[i];
-                array.SetValue(codeObject.Clone(), Convert.ToInt32(index + i));
+                Trigger trigger = (Trigger)triggerList[i];
+                array.SetValue(trigger.Clone(), index + i);
             }
         }
 
         public int Count
         {
-            get { return codeCollection.Count; }
+            get { return triggerList.Count; }
         }
 
         /// <summary>
@@ -257,17 +257,17 @@ namespace Automation.EventWatcherLibrary.TriggerCollections
         public void Dispose()
         {
             // Each trigger is unbound so it can be added to another collection later.
-            foreach (object trigger in codeCollection)
+            foreach (object trigger in triggerList)
 	        {
                 ((Trigger)trigger).Unbind();
 	        }
             ///Release the objects
 
-            codeCollection = null;
+            triggerList = null;
             taskDefinition = null;
         }
         private ITaskDefinitionCom taskDefinition;
-        private ArrayList codeCollection;
+        private ArrayList triggerList;
         private int currentIndex;
 
         /// <summary>
@@ -297,13 +297,13 @@ namespace Automation.EventWatcherLibrary.TriggerCollections
 
             public object Current
             {
-                get { return collection.codeCollection[currentPos]; }
+                get { return collection.triggerList[currentPos]; }
             }
 
             public bool MoveNext()
             {
                 currentPos++;
-                return (currentPos < collection.codeCollection.Count);
+                return (currentPos < collection.triggerList.Count);
             }
 
             public void Reset()

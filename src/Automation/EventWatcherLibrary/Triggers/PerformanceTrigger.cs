@@ -69,7 +69,7 @@ namespace Automation.EventWatcherLibrary.Triggers
             // The type name goes to the store as a separate argument rather than in the list, and
             // the reader compares it against the TriggerType names, so it must match a TriggerType
             // name exactly.
-            return TaskXmlStore.SaveTaskNode(ServiceType.Trigger, TriggerType.Performance.ToString(), setTriggerList());
+            return TaskXmlStore.SaveTaskNode(ServiceType.Trigger, TriggerType.Performance.ToString(), BuildElements());
         }
 
         /// <summary>
@@ -80,14 +80,14 @@ namespace Automation.EventWatcherLibrary.Triggers
         public override string Update(string ID)
         {
             // The stored type is passed again on update so the node keeps its Performance type.
-            return TaskXmlStore.UpdateTaskNode(ServiceType.Trigger, ID, setTriggerList(), TriggerType.Performance);
+            return TaskXmlStore.UpdateTaskNode(ServiceType.Trigger, ID, BuildElements(), TriggerType.Performance);
         }
 
         /// <summary>
         /// Returns the trigger attributes as an array list.
         /// </summary>
         /// <returns>Returns trigger attributes as an array list.</returns>
-        private List<Element> setTriggerList()
+        private List<Element> BuildElements()
         {
 
             // Order of entries follows the order they are added here; Enabled and Action are

@@ -60,7 +60,7 @@ namespace Automation.EventWatcherLibrary.Triggers
         {
             // The type name written here must match a TriggerType name for readTriggerNodes to
             // build a ServiceTrigger again.
-            return TaskXmlStore.SaveTaskNode(ServiceType.Trigger, TriggerType.Service.ToString(), setTriggerList());
+            return TaskXmlStore.SaveTaskNode(ServiceType.Trigger, TriggerType.Service.ToString(), BuildElements());
         }
 
         /// <summary>
@@ -71,14 +71,14 @@ namespace Automation.EventWatcherLibrary.Triggers
         public override string Update(string ID)
         {
             // Passing Service keeps the stored node's type on update.
-            return TaskXmlStore.UpdateTaskNode(ServiceType.Trigger, ID, setTriggerList(), TriggerType.Service);
+            return TaskXmlStore.UpdateTaskNode(ServiceType.Trigger, ID, BuildElements(), TriggerType.Service);
         }
 
         /// <summary>
         /// Returns the trigger attributes as an array list.
         /// </summary>
         /// <returns>Returns trigger attributes as an array list.</returns>
-        private List<Element> setTriggerList()
+        private List<Element> BuildElements()
         {
 
             // Both the service name and the display name are stored; either may be an empty

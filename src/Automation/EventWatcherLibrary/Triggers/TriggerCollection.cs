@@ -231,7 +231,7 @@ namespace Automation.EventWatcherLibrary.Triggers
 
                 // The trigger stream is opened by this load and closed in finally whether the save
                 // succeeds or fails.
-                xdoc.Load((Stream)GlobalMembers.OpenTriggerFile());
+                xdoc.Load(GlobalMembers.OpenTriggerFile());
 
                 i = 0;
 
@@ -289,7 +289,7 @@ namespace Automation.EventWatcherLibrary.Triggers
             try
             {
                 XmlDocument xDoc = new XmlDocument();
-                xDoc.Load((Stream)GlobalMembers.OpenTriggerFile());
+                xDoc.Load(GlobalMembers.OpenTriggerFile());
 
                 // The old path sits inside double quotes in the XPath, so a path containing a
                 // double quote breaks the query and the error text is returned.
@@ -322,7 +322,7 @@ namespace Automation.EventWatcherLibrary.Triggers
             {
             XmlDocument xDoc = new XmlDocument();
 
-            xDoc.Load((Stream)GlobalMembers.OpenTriggerFile());
+            xDoc.Load(GlobalMembers.OpenTriggerFile());
 
             XmlNodeList nodes = xDoc.SelectNodes("//" + ServiceType.Trigger);
 

@@ -67,7 +67,7 @@ namespace Automation.EventWatcherLibrary.Triggers
         public override string Insert()
         {
             // The Window type name is what readTriggerNodes parses back to pick WindowTrigger.
-            return TaskXmlStore.SaveTaskNode(ServiceType.Trigger, TriggerType.Window.ToString(), setTriggerList());
+            return TaskXmlStore.SaveTaskNode(ServiceType.Trigger, TriggerType.Window.ToString(), BuildElements());
         }
 
         /// <summary>
@@ -78,14 +78,14 @@ namespace Automation.EventWatcherLibrary.Triggers
         public override string Update(string ID)
         {
             // Passing Window keeps the node's type on update.
-            return TaskXmlStore.UpdateTaskNode(ServiceType.Trigger, ID, setTriggerList(), TriggerType.Window);
+            return TaskXmlStore.UpdateTaskNode(ServiceType.Trigger, ID, BuildElements(), TriggerType.Window);
         }
 
         /// <summary>
         /// Returns the trigger attributes as an array list.
         /// </summary>
         /// <returns>Returns trigger attributes as an array list.</returns>
-        private List<Element> setTriggerList()
+        private List<Element> BuildElements()
         {
 
             // Only the title, action, path and enabled value are stored; the previous and current
